@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class JigsawPJigsawPuzzleManageruzzle : MonoBehaviour
+{
+    public GameObject bottle;
+    public GameObject[] foods;
+    
+    private void Awake()
+    {
+        // The bottle stays hidden until it is turned on elsewhere.
+        bottle.SetActive(false);
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+}
