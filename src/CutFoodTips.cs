@@ -1,4 +1,3 @@
-using Gartatia.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 

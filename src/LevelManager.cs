@@ -39,7 +39,7 @@ public class LevelManager : MonoBehaviour
 
         // The CountTimer fires TimeOut; Update only counts curTime down for the display, so the
         // two must both start at 60.
-        Singleton<CountTimer>.Instance.AddTimer("总时间", 60f, TimeOut);
+        Singleton<CountTimer>.Instance.AddTimer("总时间", 60f, TimeOut, false);
 
         // 记录玩家游玩次数
         if (!PlayerPrefs.HasKey("playHuarongdaoTimes")) {

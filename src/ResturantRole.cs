@@ -50,7 +50,7 @@ public class ResturantRole : Singleton<ResturantRole>
             ResturantCamera.Instance.transform.position = camPos;
             Debug.Log("全部阶段完成");
             UI_ShowAd.Instance.LoadNShow(false);
-            RenShuMakeData play = DataManager.Instance.GetDishData(gameData.selectDishName);
+            Dish play = DataManager.Instance.GetDishData(gameData.selectDishName);
             // Takes one of each fish used by the chosen dish (amount -1).
             foreach (string str in play.listFishes)
             {

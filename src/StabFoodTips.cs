@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Gartatia.Utils;
 
 public class StabFoodTips : MonoBehaviour
 {
