@@ -188,9 +188,9 @@ public class CookShow : Singleton<CookShow>
             IsTheLastCookItem = true;
             Debug.Log("这是最后一个材料");
         }
-        cookShowState = CookShowState.add;
-        // This goes through AddCookTime only if the marker is still on target. The state was just
-        // set to add, so AddCookTime returns early here.
+        cookShowState = CookShowState.wait;
+        // The bar resumes at once only if the marker is still on target; otherwise entering the
+        // target resumes it.
         if(Singleton<CookHandler>.Instance.IsOnFire)
         {
             AddCookTime();

@@ -172,8 +172,8 @@ public class DataManager : Singleton<DataManager>
         GameData gameData = GetGameData();
         gameData.rolePos = new POINT3(pos.x, pos.y, pos.z);
         gameData.roleScale = new POINT3(scale.x, scale.y, scale.z);
-        // Only the x, y and z parts of the quaternion are kept; w is not stored.
-        gameData.roleRotate = new POINT3(rotate.x, rotate.y, rotate.z);
+        // The rotation is kept as Euler angles, which ResturantRole reads back through Quaternion.Euler.
+        gameData.roleRotate = new POINT3(rotate.eulerAngles.x, rotate.eulerAngles.y, rotate.eulerAngles.z);
         Debug.Log("保存角色矩阵" + transform);
         SaveGameData(gameData);
     }

@@ -31,8 +31,7 @@ public class DodgeGameLevel : MonoBehaviour
             Destroy(_enemys);
         }
         
-        // The bound is childCount - 1, so the last child is skipped.
-        for (int i = 0; i < _enemys.transform.childCount-1; i++)
+        for (int i = 0; i < _enemys.transform.childCount; i++)
         {
             GameObject obj = _enemys.transform.GetChild(i).gameObject;
             if (obj.GetComponent<DodgeGameEnemy3>() != null)

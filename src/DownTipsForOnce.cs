@@ -26,6 +26,7 @@ public class DownTipsForOnce : MonoBehaviour
 
     void InActiveMe()
     {
+        CancelInvoke("InActiveMe");
         this.gameObject.SetActive(false);
 
         Debug.LogWarning("真正跳转到应用市场:" + packageName);

@@ -31,22 +31,19 @@ public class FishBowl : Singleton<FishBowl>
     }
 
     /// <summary>
-    /// Icons are matched to fish by name. An empty list leaves every icon unchanged.
+    /// Icons are matched to fish by name: every listed fish is lit, the other icons are grayed.
     /// </summary>
     public void HighlightFish(List<FishData> listFish)
     {
-        foreach (var fishData in listFish)
+        foreach (var fishIcon in fishIcons)
         {
-            foreach (var fishIcon in fishIcons)
+            fishIcon.Gray();
+            foreach (var fishData in listFish)
             {
                 if (fishData.name == fishIcon.fishName)
                 {
                     Debug.Log("高亮" + fishData.name);
                     fishIcon.Highlight();
-                }
-                else
-                {
-                    fishIcon.Gray();
                 }
             }
         }

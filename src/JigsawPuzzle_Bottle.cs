@@ -97,10 +97,10 @@ public class JigsawPuzzle_Bottle : MonoBehaviour
 
                 item.transform.SetParent(holder, false);
 
-                // Each new piece is drawn one order above the last stored value, then the stored
-                // value is set from this bottle's order.
+                // Each new piece is drawn one order above the last stored value, which then becomes
+                // this piece's order.
                 item.GetComponent<SpriteRenderer>().sortingOrder = JigsawPuzzleManager.Instance().orderInLayer + 1;
-                JigsawPuzzleManager.Instance().orderInLayer = gameObject.GetComponent<SpriteRenderer>().sortingOrder;
+                JigsawPuzzleManager.Instance().orderInLayer = item.GetComponent<SpriteRenderer>().sortingOrder;
                     //下一层装饰物的层级高于上一层
 
                 item.transform.position = new Vector3(

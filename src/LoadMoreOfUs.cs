@@ -17,7 +17,7 @@ public class LoadMoreOfUs : Singleton<LoadMoreOfUs>
     public float rateTimer = 360;
 
     [Tooltip("主场景入口")]
-    public string mainSceneName = "寿司场景入口";
+    public string mainSceneName = "寿司游戏入口";
 
     [Tooltip("miniGame的手指组件")]
     public string strNameOfMiniPrefabs = "自动弹出小游戏点击提示Canvas";

@@ -101,10 +101,9 @@ public class Mincer : Singleton<Mincer>
                         {
                             curAnimationState = mincerBone.animation.Play("Idle", 0);
                             mincerState = MincerState.idle;
+                            return;
                         }
                     }
-                    // This runs even after the last round switched to idle, so "BlendHandleRotate"
-                    // replaces "Idle" again.
                     curAnimationState = mincerBone.animation.Play("BlendHandleRotate", 1);
 
                     float curTime = angleMove / 360f * curAnimationState.totalTime;

@@ -129,9 +129,10 @@ namespace DragonBones
 
     public class UnityArmatureComponent : MonoBehaviour
     {
-        readonly Dictionary<string, List<ListenerDelegate<EventObject>>> listeners = new Dictionary<string, List<ListenerDelegate<EventObject>>>();
-        Animation _animation;
-        Armature _armature;
+        // Runtime state: a copy made by Instantiate starts with its own (no listeners, a fresh animation).
+        [System.NonSerialized] readonly Dictionary<string, List<ListenerDelegate<EventObject>>> listeners = new Dictionary<string, List<ListenerDelegate<EventObject>>>();
+        [System.NonSerialized] Animation _animation;
+        [System.NonSerialized] Armature _armature;
         public int sortingOrder;
         public string sortingLayerName = "Default";
         public string animationName;

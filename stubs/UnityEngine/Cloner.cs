@@ -77,12 +77,28 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!engine && !EngineType(t) && !Serialized(f)) continue;
+                    if (f.IsNotSerialized || (!engine && !EngineType(t) && !Serialized(f))) continue;
                     if (f.IsInitOnly && !engine) continue;
                     object v = CopyValue(f.GetValue(src), map, engine || EngineType(t));
                     if (!ReferenceEquals(v, Skip)) f.SetValue(dst, v);
                 }
             }
+        }
+
+        static bool IsEvent(Type t)
+        {
+            for (; t != null; t = t.BaseType)
+                if (t == typeof(Events.UnityEvent) || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Events.UnityEvent<>))) return true;
+            return false;
+        }
+
+        static object CopyEvent(object v, Dictionary<object, object> map)
+        {
+            object n = Activator.CreateInstance(v.GetType(), true);
+            for (Type b = v.GetType(); b != null && b != typeof(object); b = b.BaseType)
+                foreach (FieldInfo f in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    f.SetValue(n, Keep(CopyValue(f.GetValue(v), map, true), f.GetValue(v)));
+            return n;
         }
 
         static readonly object Skip = new object();
@@ -112,7 +128,10 @@ namespace UnityEngine
                 foreach (object e in (IList)v) nl.Add(Keep(CopyValue(e, map, engine), e));
                 return nl;
             }
-            if (engine || v is Delegate) return v;
+            // A listener on a component inside the tree calls the copy, as a persistent listener does; each copy gets its own event.
+            if (v is Delegate d) return d.Target is Object dt && d.GetInvocationList().Length == 1 && map.TryGetValue(dt, out object nt) ? Delegate.CreateDelegate(t, nt, d.Method) : v;
+            if (IsEvent(t)) return CopyEvent(v, map);
+            if (engine) return v;
             if (t.IsSerializable && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
             {
                 object n = Activator.CreateInstance(t, true);

@@ -269,8 +269,8 @@ namespace UnityEngine
     {
         static System.Random rng = new System.Random();
         public static void InitState(int seed) { rng = new System.Random(seed); }
-        /// <summary>Integer range: max exclusive (max itself when min == max).</summary>
-        public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
+        /// <summary>Integer range: max exclusive (min itself when min == max; above max up to min when reversed).</summary>
+        public static int Range(int min, int max) => max == min ? min : max > min ? rng.Next(min, max) : rng.Next(max + 1, min + 1);
         /// <summary>Float range: both ends inclusive.</summary>
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
         public static float value => (float)rng.NextDouble();

@@ -206,8 +206,10 @@ namespace UnityEngine
             if (rb != null && rb.gameObject != go && !rb.destroyed) rb.gameObject.SendMessage(message, other);
         }
 
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, float.PositiveInfinity, -1);
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, -1);
+        /// <summary>Every layer but Ignore Raycast (layer 2): the mask a raycast uses when none is given.</summary>
+        public const int DefaultRaycastLayers = ~(1 << 2);
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, DefaultRaycastLayers);
         /// <summary>The first enabled collider along the ray; a zero direction tests the origin point.</summary>
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {

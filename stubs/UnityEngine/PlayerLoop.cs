@@ -106,7 +106,7 @@ namespace UnityEngine
         /// <summary>Clears objects, time, input, PlayerPrefs and gives a fresh empty persistentDataPath.</summary>
         public static void Reset()
         {
-            foreach (GameObject g in objects.ToArray()) g.destroyed = true;
+            foreach (GameObject g in objects.ToArray()) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
             objects.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); resources.Clear(); tickers.Clear();
             pendingScene = null; fixedAccumulator = 0; pressedObject = hoverObject = null;
             Time.Reset(); Input.Reset(); PlayerPrefs.DeleteAll(); Screen.Reset(); Physics2D.Reset();
@@ -134,11 +134,19 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>An object destroyed (without delay) before its Start, in Awake say, never starts.</summary>
+        static bool DestroyedThisFrame(GameObject go)
+        {
+            for (Transform t = go.transform; t != null; t = t.parentField)
+                if (t.gameObject.destroyPending) return true;
+            return false;
+        }
+
         static void StartPending()
         {
             ForEachBehaviour(b =>
             {
-                if (b.started) return;
+                if (b.started || b.destroyPending || DestroyedThisFrame(b.gameObject)) return;
                 b.started = true;
                 object r = Call(b, "Start");
                 if (r is IEnumerator e && b is MonoBehaviour m) StartCoroutine(m, e);
@@ -186,8 +194,8 @@ namespace UnityEngine
 
         internal static void ScheduleDestroy(Object obj, float t)
         {
-            if (obj.destroyPending && t <= 0f && destroys.Any(d => d.obj == (object)obj && d.left <= 0f)) return;
-            obj.destroyPending = true;
+            if (obj.destroyPending && t <= 0f) return;
+            if (t <= 0f) obj.destroyPending = true;
             destroys.Add(new PendingDestroy { obj = obj, left = t });
         }
 
@@ -344,6 +352,8 @@ namespace UnityEngine
             destroys.RemoveAll(d => d.obj.destroyed);
             pressedObject = hoverObject = null;
             UnityEngine.SceneManagement.SceneManager.Activate(name);
+            // What the new scene destroys while it loads (a duplicate kept object, in its Awake) is gone before the first Start.
+            foreach (PendingDestroy d in destroys.Where(d => d.left <= 0f).ToArray()) { destroys.Remove(d); DestroyNow(d.obj); }
         }
 
         // ---- pointer ----
