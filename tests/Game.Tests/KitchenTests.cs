@@ -9,7 +9,7 @@ public class KitchenTests
 {
     const string Next = "寿司摆盘";
 
-    /// <summary>What every making scene holds, with the dish saved at its first phase; the scroll leads on to Next.</summary>
+    // What every making scene holds; the dish is saved at its first phase and the scroll leads on to Next.
     static void Common(string dish)
     {
         Host.MainCamera();
@@ -33,13 +33,14 @@ public class KitchenTests
             new ScrollPhaseData { animationName = "1", gameName = "this" }, new ScrollPhaseData { animationName = "2", gameName = Next } } } };
     }
 
-    /// <summary>GameFinished ran: the dish moved on a phase and the next phase's scene loads.</summary>
+    // GameFinished ran: the dish moved on a phase and the next phase's scene loads.
     static void AssertGameFinished(string dish)
     {
-        Assert.True(Host.RunUntil(() => Host.Scene == Next, 10));
+        Until(() => Host.Scene == Next, 10);
         Assert.Equal(2, DataManager.Instance.GetDishData(dish).curPhase);
     }
 
+    static void Until(System.Func<bool> done, float seconds) => Assert.True(Host.RunUntil(done, seconds));
     static float MakeTime => DataManager.Instance.GetGameData().makeTime;
     static string Voice => VoiceManager.Instance.GetComponent<AudioSource>().clip?.name;
     static bool Shown(MonoBehaviour hint) => hint.transform.GetChild(0).gameObject.activeSelf;
@@ -90,10 +91,18 @@ public class KitchenTests
         Host.Box(pot, 3, 2);
     }
 
-    /// <summary>Clicks the add (n > 0) or reduce (n < 0) heat button |n| times.</summary>
+    // Clicks the add (n > 0) or reduce (n < 0) heat button.
     static void Heat(int n)
     {
         for (int i = 0; i < System.Math.Abs(n); i++) Host.Click(n > 0 ? 3 : -3, -3);
+    }
+
+    // Drifts the marker right until it is on the point, then holds it there.
+    static void BackOnPoint(CookHandler handler)
+    {
+        Heat(6);
+        Until(() => handler.IsOnFire, 5);
+        Heat(-3);
     }
 
     [Fact]
@@ -102,34 +111,33 @@ public class KitchenTests
         Host.Reset();
         Host.Load("煮面", BuildCook);
         CookShow show = CookShow.Instance;
+        SpriteRenderer bar = show.spriteRenderer;
         CookHandler handler = CookHandler.Instance;
-        TipsFinger finger = TipsFinger.Instance;
+        GameObject finger = TipsFinger.Instance.boneFinger.gameObject;
         Assert.Equal("点击开关开始煮面", Voice);
-        Assert.True(finger.boneFinger.gameObject.activeSelf);
-        Assert.Equal(show.objBtnOpen.transform.position + Vector3.right, finger.boneFinger.transform.position);
+        Assert.True(finger.activeSelf);
+        Assert.Equal(show.objBtnOpen.transform.position + Vector3.right, finger.transform.position);
         Host.Run(0.5f);
-        Assert.Equal(0, Width(show.spriteRenderer));
+        Assert.Equal(0, Width(bar));
 
         show.objBtnOpen.GetComponent<Button>().onClick.Invoke();
-        Assert.False(finger.boneFinger.gameObject.activeSelf);
+        Assert.False(finger.activeSelf);
         Assert.Equal(Color.gray, show.objBtnOpen.GetComponent<Image>().color);
         Host.Run(0.5f);
-        Assert.InRange(Width(show.spriteRenderer), 0.1f, 0.2f);
+        Assert.InRange(Width(bar), 0.1f, 0.2f);
 
         // Off the point the bar stands still; back on it, it fills again.
         Heat(-3);
-        Assert.True(Host.RunUntil(() => !handler.IsOnFire, 3));
-        float paused = Width(show.spriteRenderer);
+        Until(() => !handler.IsOnFire, 3);
+        float paused = Width(bar);
         Host.Run(0.5f);
-        Assert.Equal(paused, Width(show.spriteRenderer));
-        Heat(6);
-        Assert.True(Host.RunUntil(() => handler.IsOnFire, 3));
-        Heat(-3);
-        Assert.True(Host.RunUntil(() => Host.Logged("到达放材料时间"), 3));
+        Assert.Equal(paused, Width(bar));
+        BackOnPoint(handler);
+        Until(() => Host.Logged("到达放材料时间"), 3);
         CookFood food = Object.FindObjectOfType<CookFood>();
         Assert.True(Shown(TipsDirection.Instance));
         Host.Run(0.5f);
-        Assert.Equal(0.5f, Width(show.spriteRenderer), 3);
+        Assert.Equal(0.5f, Width(bar), 3);
 
         // The marker leaves the point while the ingredient goes in: the bar waits for it to come back.
         Heat(-3);
@@ -138,16 +146,14 @@ public class KitchenTests
         Host.Release();
         Assert.True(Host.Logged("加入材料完毕，等待动画"));
         Assert.False(Shown(TipsDirection.Instance));
-        Assert.True(Host.RunUntil(() => food == null, 2));
+        Until(() => food == null, 2);
         Assert.False(handler.IsOnFire);
         Host.Run(0.5f);
-        Assert.Equal(0.5f, Width(show.spriteRenderer), 3);
-        Heat(6);
-        Assert.True(Host.RunUntil(() => handler.IsOnFire, 5));
-        Heat(-3);
+        Assert.Equal(0.5f, Width(bar), 3);
+        BackOnPoint(handler);
 
-        Assert.True(Host.RunUntil(() => Host.Logged("烹调结束"), 5));
-        Assert.Equal(1, Width(show.spriteRenderer));
+        Until(() => Host.Logged("烹调结束"), 5);
+        Assert.Equal(1, Width(bar));
         Assert.InRange(MakeTime, 4, 20);
         AssertGameFinished("拉面");
     }
@@ -163,7 +169,6 @@ public class KitchenTests
             cutAnimationName = anim, cutOverAnimationName = anim + "Over", objWith = tool };
     }
 
-    /// <summary>A food to cut: CutFood, the food armature, the entry/exit Animator with its events, a tool per phase.</summary>
     static GameObject CutPrefab(string name, params (CutType, CutDirection, float, float)[] phases)
     {
         GameObject root = Host.Prefab(name);
@@ -220,7 +225,7 @@ public class KitchenTests
         Host.Release();
         Assert.True(Host.Logged("切完"));
         Assert.Equal("Tuna0Over", tuna.food.animation.lastAnimationName);
-        Assert.True(Host.RunUntil(() => Host.LogCount("完成") == 1, 2));
+        Until(() => Host.LogCount("完成") == 1, 2);
 
         // Peel: the food itself is dragged left and right.
         Assert.False(knife.activeSelf);
@@ -229,7 +234,7 @@ public class KitchenTests
         Host.DragTo(new Vector3(2, 0.3f, 0));
         Host.DragTo(new Vector3(3.5f, 0.3f, 0));
         Host.Release();
-        Assert.True(Host.RunUntil(() => Host.LogCount("完成") == 2, 2));
+        Until(() => Host.LogCount("完成") == 2, 2);
         Assert.Equal(1, tuna.animator.GetInteger("state"));
 
         // The exit animation's event hands on to the next prefab.
@@ -243,7 +248,7 @@ public class KitchenTests
         Host.Press(slicer);
         Host.DragTo(slicer + Vector3.right * 2.5f, 25);
         Host.Release();
-        Assert.True(Host.RunUntil(() => Host.LogCount("完成") == 3, 2));
+        Until(() => Host.LogCount("完成") == 3, 2);
 
         Assert.False(tips.objTips.activeSelf);
         Assert.Equal("true", PlayerPrefs.GetString("runCutFood"));
@@ -275,14 +280,14 @@ public class KitchenTests
         GameObject finger = TipsFinger.Instance.boneFinger.gameObject;
         foreach (GameObject bowl in cn.objContainers)
         {
-            Assert.True(Host.RunUntil(() => cn.mechine.animation.lastAnimationName == "makenoodle", 2));
+            Until(() => cn.mechine.animation.lastAnimationName == "makenoodle", 2);
             GameObject noodle = GameObject.Find("Noodle(Clone)");
             Host.Run(1f);
             Host.Click(0, 0);
             Assert.False(finger.activeSelf);
             Assert.Equal("makenoodle", cn.mechine.animation.lastAnimationName);
 
-            Assert.True(Host.RunUntil(() => finger.activeSelf, 2));
+            Until(() => finger.activeSelf, 2);
             Assert.True(noodle.transform.localScale.x > 1.5f);
             Assert.Equal(cn.objParent.transform.position, finger.transform.position);
             Host.Click(0, 0);
@@ -293,9 +298,9 @@ public class KitchenTests
             Assert.False(finger.activeSelf);
             Assert.Equal(1, cn.mechine.animation.timeScale);
             Transform piece = cn.objParent.transform.GetChild(cn.objParent.transform.childCount - 1);
-            Assert.True(Host.RunUntil(() => piece.position == bowl.transform.position, 2));
+            Until(() => piece.position == bowl.transform.position, 2);
         }
-        Assert.True(Host.RunUntil(() => Host.Logged("完成"), 1));
+        Until(() => Host.Logged("完成"), 1);
         Assert.InRange(MakeTime, 3, 20);
         AssertGameFinished("拉面");
     }
@@ -319,7 +324,7 @@ public class KitchenTests
         mincer.roundCount = 2;
     }
 
-    /// <summary>Moves the held pointer clockwise round the centre in 20 degree steps, from the given angle.</summary>
+    // Moves the held pointer clockwise round the centre in 20 degree steps.
     static float Turn(Vector3 centre, float from, float degrees)
     {
         for (float a = from - 20; a >= from - degrees; a -= 20)
@@ -339,9 +344,9 @@ public class KitchenTests
 
         Host.Drag(bow.transform.position, mincer.transform.position);
         Assert.Equal("Pour", bow.bowBone.animation.lastAnimationName);
-        Assert.True(Host.RunUntil(() => bow == null, 2));
+        Until(() => bow == null, 2);
         Assert.Equal("LidOn", bone.animation.lastAnimationName);
-        Assert.True(Host.RunUntil(() => bone.animation.lastAnimationName == "BlendHandleRotate", 2));
+        Until(() => bone.animation.lastAnimationName == "BlendHandleRotate", 2);
 
         // The press puts the centre a radius above the finger; two sign-changing steps a turn are not counted.
         Vector3 centre = new Vector3(0, 1, 0);
@@ -362,12 +367,9 @@ public class KitchenTests
     {
         go.AddComponent<CircleCollider2D>().radius = 0.4f;
         Food f = go.AddComponent<Food>();
-        f.stay = stay;
-        f.rb2d = go.AddComponent<Rigidbody2D>();
+        (f.stay, f.rb2d, f.objFood, f.objShow) = (stay, go.AddComponent<Rigidbody2D>(), Host.Child(go, "Food"), Host.Child(go, "Show"));
         f.rb2d.mass = 4;
         f.animator = Host.Child(go, "Anim").AddComponent<Animator>();
-        f.objFood = Host.Child(go, "Food");
-        f.objShow = Host.Child(go, "Show");
         f.spriteShow = f.spriteUp = f.spriteDown = new SpriteRenderer[0];
         f.cookedSpriteUp = Host.Child(go, "CookedUp").AddComponent<SpriteRenderer>();
         f.cookedSpriteDown = Host.Child(go, "CookedDown").AddComponent<SpriteRenderer>();
@@ -378,9 +380,7 @@ public class KitchenTests
     {
         GameObject go = Host.Prefab("Fork");
         Fork fork = go.AddComponent<Fork>();
-        fork.forkSprite = go.AddComponent<SpriteRenderer>();
-        fork.objFork = go;
-        fork.attackSpeed = 10;
+        (fork.forkSprite, fork.objFork, fork.attackSpeed) = (go.AddComponent<SpriteRenderer>(), go, 10);
         fork.objContainers = new[] { Host.Child(go, "Slot0", 0, 2), Host.Child(go, "Slot1", 0, 1.2f) };
         fork.objCollision = Host.Child(go, "Spear", 0, 1.5f);
         fork.objCollision.tag = "木叉";
@@ -399,15 +399,12 @@ public class KitchenTests
         Host.Box(go, 1, 1);
         Host.Body(go);
         SeasonBrush b = go.AddComponent<SeasonBrush>();
-        b.seasonBrushType = type;
-        b.objBrush = go;
-        b.prefSeason = prefSeason;
+        (b.seasonBrushType, b.objBrush, b.prefSeason, b.ps) = (type, go, prefSeason, go.AddComponent<ParticleSystem>());
         b.brush = Host.Armature(Host.Child(go, "Bone", x, 4));
         GameObject tip = Host.Child(go, "Tip", x, 3.2f);
         tip.tag = "调味刷";
         b.box = Host.Box(tip, 0.4f, 0.4f, true);
         b.animator = Host.Child(go, "Anim", x, 4).AddComponent<Animator>();
-        b.ps = go.AddComponent<ParticleSystem>();
         go.SetActive(false);
     }
 
@@ -422,22 +419,15 @@ public class KitchenTests
         Host.Box(Host.Obj("Wall", 0, -12), 60, 1, true).gameObject.tag = "空气墙";
 
         // The first run's target: a food that stays in the fork's way. More stand above it.
-        GameObject[] stay = new GameObject[6];
-        for (int i = 0; i < 6; i++)
-        {
-            stay[i] = Host.Obj("Stay" + i, 2, -1 + i);
-            FoodOn(stay[i], true).rb2d.gravityScale = 0;
-        }
+        GameObject[] stay = Enumerable.Range(0, 6).Select(i => Host.Obj("Stay" + i, 2, -1 + i)).ToArray();
+        foreach (GameObject go in stay) FoodOn(go, true).rb2d.gravityScale = 0;
         StabFoodTips tips = new GameObject("StabFoodTips").AddComponent<StabFoodTips>();
-        tips.textTips = Host.UI<Text>("TipsText");
-        tips.objDests = new[] { stay[0] };
-        GameObject thrown = Host.Prefab("Shrimp");
-        FoodOn(thrown, false);
-        new GameObject("FoodsManager").AddComponent<FoodsManager>().prefFoods = new[] { thrown };
+        (tips.textTips, tips.objDests) = (Host.UI<Text>("TipsText"), new[] { stay[0] });
+        new GameObject("FoodsManager").AddComponent<FoodsManager>().prefFoods = new[] { FoodOn(Host.Prefab("Shrimp"), false).gameObject };
 
         Kitchen kitchen = new GameObject("Kitchen").AddComponent<Kitchen>();
-        kitchen.objMakeFood = Host.Obj("MakeFood");
         GameObject grill = kitchen.objRoastFood = Host.Obj("RoastFood");
+        kitchen.objMakeFood = Host.Obj("MakeFood");
         RoastFire fire = Host.Child(grill, "Fire").AddComponent<RoastFire>();
         fire.ps = fire.gameObject.AddComponent<ParticleSystem>();
         fire.roast = Host.Armature(Host.Child(fire.gameObject, "Bone"));
@@ -449,8 +439,7 @@ public class KitchenTests
         foreach (GameObject t in roastTips.objTips) t.SetActive(false);
         GameObject season = Host.Prefab("Season");
         Soy soy = season.AddComponent<Soy>();
-        soy.spriteRenderer = season.AddComponent<SpriteRenderer>();
-        soy.ps = season.AddComponent<ParticleSystem>();
+        (soy.spriteRenderer, soy.ps) = (season.AddComponent<SpriteRenderer>(), season.AddComponent<ParticleSystem>());
         SeasonBrushManager brushes = Host.Child(grill, "Brushes").AddComponent<SeasonBrushManager>();
         Brush(brushes.transform, SeasonBrushType.soyBrush, -6, season);
         Brush(brushes.transform, SeasonBrushType.saltBrush, 6, season);
@@ -488,28 +477,23 @@ public class KitchenTests
         Fork first = ForkManager.Instance.GetCurFork();
         Assert.True(first.IsAttack());
         Assert.True(Effect("刺2").isPlaying);
-        Assert.True(Host.RunUntil(() => first.listFood.Count == 2, 2));
-        Assert.Equal(first.objContainers[0].transform, first.listFood[0].transform.parent);
-        Assert.Equal(first.objContainers[1].transform, first.listFood[1].transform.parent);
-        Assert.True(Host.RunUntil(() => ForkManager.Instance.GetCurFork() != first, 5));
+        Until(() => first.listFood.Count == 2, 2);
+        Assert.All(first.listFood, f => Assert.Equal(first.objContainers[first.listFood.IndexOf(f)].transform, f.transform.parent));
+        Until(() => ForkManager.Instance.GetCurFork() != first, 5);
         Assert.Equal(ForkManager.Instance.forkContainers[0].transform.position, first.transform.position);
         Assert.Equal(0.1f, first.transform.localScale.x, 3);
 
-        Assert.True(Host.RunUntil(() => Kitchen.Instance.objRoastFood.activeSelf, 30));
+        Until(() => Kitchen.Instance.objRoastFood.activeSelf, 30);
         Host.Release();
         Assert.InRange(MakeTime, 2, 30);
         Assert.All(Forks, f => Assert.Equal(2, f.listFood.Count));
         Assert.All(thrown.Where(f => !f.toFork), f => Assert.True(f == null));
-        Assert.True(Host.RunUntil(() => Effect("火焰") != null, 5));
-        Assert.True(Effect("火焰").loop);
+        Until(() => Effect("火焰") != null, 5);
         for (int i = 0; i < 3; i++)
-        {
-            Assert.Equal(ForkManager.Instance.roastContainers[i].transform.position, Forks[i].transform.position);
-            Assert.Equal(1, Forks[i].transform.localScale.x, 3);
-        }
+            Assert.Equal((ForkManager.Instance.roastContainers[i].transform.position, 1f), (Forks[i].transform.position, Forks[i].transform.localScale.x));
     }
 
-    /// <summary>Picks the brush up and drags it so its tip (0.8 below) passes the given points, then lets go.</summary>
+    // Drags the brush so its tip (0.8 below it) passes the points.
     static void Brush(SeasonBrush brush, params Vector3[] tipAt)
     {
         Host.Press(brush.transform.position);
@@ -524,17 +508,17 @@ public class KitchenTests
         Random.InitState(5);
         Host.Load("串烧", BuildKitchen);
         Host.Press(2, 0);
-        Assert.True(Host.RunUntil(() => Kitchen.Instance.objRoastFood.activeSelf, 30));
+        Until(() => Kitchen.Instance.objRoastFood.activeSelf, 30);
         Host.Release();
         SeasonBrushManager brushes = SeasonBrushManager.Instance;
         SeasonBrush soy = brushes.GetBrush(SeasonBrushType.soyBrush);
-        Assert.True(Host.RunUntil(() => Effect("火焰") != null && soy.brush.animation.isCompleted, 5));
-        Assert.True(Effect("火焰").isPlaying);
+        Until(() => Effect("火焰") != null && soy.brush.animation.isCompleted, 5);
+        Assert.True(Effect("火焰").isPlaying && Effect("火焰").loop);
         Assert.True(RoastTips.Instance.objTips[0].activeSelf);
 
         // Soy: the dipped brush is dragged over every food.
         Brush(soy, Forks.SelectMany(f => f.listFood).Select(f => f.transform.position).Append(new Vector3(6, 1, 0)).ToArray());
-        Assert.True(Host.RunUntil(() => Host.Logged("全部蘸上了酱油，开始计时4秒"), 3));
+        Until(() => Host.Logged("全部蘸上了酱油，开始计时4秒"), 3);
         Assert.Equal(6, Host.LogCount("当前酱完毕"));
         Assert.False(RoastTips.Instance.objTips[0].activeSelf);
         Host.Frame();
@@ -546,28 +530,27 @@ public class KitchenTests
             SeasonBrush brush = brushes.GetBrush(type);
             Host.Run(3.5f);
             Assert.False(brush.gameObject.activeSelf);
-            Assert.True(Host.RunUntil(() => brush.gameObject.activeSelf, 3));
+            Until(() => brush.gameObject.activeSelf, 3);
             Assert.True(RoastTips.Instance.objTips[(int)type].activeSelf);
             foreach (Fork fork in Forks)
             {
                 Vector3 at = fork.objCollisionRoast.transform.position;
                 Brush(brush, new Vector3(at.x, 3, 0), at);
-                Assert.True(Host.RunUntil(() => (Vector2)brush.transform.position == new Vector2(6, 4), 2));
+                Until(() => (Vector2)brush.transform.position == new Vector2(6, 4), 2);
             }
-            Assert.True(Host.RunUntil(() => Host.LogCount("全部蘸上了酱油，开始计时4秒") == 2 + (int)type - 1, 3));
+            Until(() => Host.LogCount("全部蘸上了酱油，开始计时4秒") == 1 + (int)type, 3);
         }
 
-        Assert.True(Host.RunUntil(() => Host.Logged("恭喜完成全部步骤！"), 8));
+        Until(() => Host.Logged("恭喜完成全部步骤！"), 8);
         Assert.False(Effect("火焰").isPlaying);
         Assert.True(RoastFire.Instance.ps.isStopped);
         Assert.False(RoastFire.Instance.roast.animation.isPlaying);
-        float time = MakeTime;
+        Assert.InRange(MakeTime, 10, 60);
         Host.Run(3.5f);
         Fork[] forks = Forks;
         Assert.All(forks, f => Assert.Null(f.GetComponentInParent<SushiContainers>()));
         Host.Run(0.6f);
         Assert.All(forks, f => Assert.NotNull(f.GetComponentInParent<SushiContainers>()));
-        Assert.InRange(time, 10, 60);
         AssertGameFinished("烧烤");
         Assert.All(forks, f => Assert.True(f != null));
     }
