@@ -21,9 +21,6 @@ public class DodgeTests
     static float ballY;
     static bool offer;
 
-    static void Set(object o, string field, object v) =>
-        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, v);
-
     static ParticleSystem Effect(string name) => Host.Prefab(name).AddComponent<ParticleSystem>();
 
     static void Meshes(GameObject parent, params string[] names)
@@ -34,7 +31,7 @@ public class DodgeTests
     static GameObject Level(string name, out GameObject enemys)
     {
         GameObject level = Host.Prefab(name);
-        Set(level.AddComponent<DodgeGameLevel>(), "_texiao", Effect("Explode").gameObject);
+        Host.Set(level.AddComponent<DodgeGameLevel>(), "_texiao", Effect("Explode").gameObject);
         enemys = Host.Child(level, "Enemys");
         return level;
     }
@@ -47,12 +44,12 @@ public class DodgeTests
         go.AddComponent<CircleCollider2D>().radius = 0.5f;
         Host.Body(go);
         DodgeGamePlayer p = go.AddComponent<DodgeGamePlayer>();
-        Set(p, "_levelindex", levelIndex);
+        Host.Set(p, "_levelindex", levelIndex);
         GameObject line = Host.Prefab("Line");
         line.AddComponent<DodgeGameLine>();
-        Set(p, "_lineRederer", line.AddComponent<LineRenderer>());
-        Set(p, "_texiao", Effect("ShotEffect"));
-        Set(p, "_selftexiao", Effect("DieEffect"));
+        Host.Set(p, "_lineRederer", line.AddComponent<LineRenderer>());
+        Host.Set(p, "_texiao", Effect("ShotEffect"));
+        Host.Set(p, "_selftexiao", Effect("DieEffect"));
         // The shooter sits on Ignore Raycast, so its own shots do not start inside it.
         if (levelIndex == 3) go.layer = 2;
     }
@@ -72,7 +69,7 @@ public class DodgeTests
         Player(level, 1, 0, -3);
         enemys.transform.position = new Vector3(0, ballY);
         GameObject ball = Enemy(Host.Child(enemys, "Enemy1", -3, ballY));
-        Set(ball.AddComponent<DodgeGameEnemy1>(), "_shadow", Host.Child(level, "Shadow", -3, -3.6f));
+        Host.Set(ball.AddComponent<DodgeGameEnemy1>(), "_shadow", Host.Child(level, "Shadow", -3, -3.6f));
         return level;
     }
 
@@ -82,11 +79,11 @@ public class DodgeTests
         GameObject level = Level("Level2", out _);
         Player(level, 2, 0, -1);
         DodgeGameLevel2 spawner = level.AddComponent<DodgeGameLevel2>();
-        Set(spawner, "_point", Enumerable.Range(0, 6).Select(i => Host.Child(level, "Point" + i, i < 3 ? -5.5f : 5.5f, -2 + i % 3).transform).ToArray());
+        Host.Set(spawner, "_point", Enumerable.Range(0, 6).Select(i => Host.Child(level, "Point" + i, i < 3 ? -5.5f : 5.5f, -2 + i % 3).transform).ToArray());
         GameObject bomb = Enemy(Host.Prefab("Enemy2"));
         Meshes(bomb.transform.GetChild(0).gameObject, "块主体", "炸弹阴影");
         bomb.AddComponent<DodgeGameEnemy2>();
-        Set(spawner, "_enemy2", bomb);
+        Host.Set(spawner, "_enemy2", bomb);
         return level;
     }
 
@@ -97,11 +94,11 @@ public class DodgeTests
         Player(level, 3, 0, -3);
         DodgeGameLevel3 spawner = level.AddComponent<DodgeGameLevel3>();
         float[] xs = { 0, -3, 3, -5, 5, -1.5f };
-        Set(spawner, "_points", xs.Select((x, i) => Host.Child(level, "Point" + i, x, i < 5 ? 2 : 3.5f)).ToArray());
+        Host.Set(spawner, "_points", xs.Select((x, i) => Host.Child(level, "Point" + i, x, i < 5 ? 2 : 3.5f)).ToArray());
         GameObject target = Enemy(Host.Prefab("Enemy3"));
         Meshes(target.transform.GetChild(0).gameObject, "阴影", "右眼", "左眼", "警告");
-        Set(target.AddComponent<DodgeGameEnemy3>(), "_time", 3f);
-        Set(spawner, "_enemy3", target);
+        Host.Set(target.AddComponent<DodgeGameEnemy3>(), "_time", 3f);
+        Host.Set(spawner, "_enemy3", target);
         return level;
     }
 
@@ -118,9 +115,9 @@ public class DodgeTests
     {
         Host.MainCamera();
         DodgeManager manager = new GameObject("DodgeManager").AddComponent<DodgeManager>();
-        Set(manager, "_levels", new[] { BallLevel(), BombLevel(), TargetLevel(), BallLevel() });
+        Host.Set(manager, "_levels", new[] { BallLevel(), BombLevel(), TargetLevel(), BallLevel() });
         doors = new[] { Host.Obj("DoorLeft", -18.5f, 0), Host.Obj("DoorRight", 18.5f, 0) };
-        Set(manager, "_door", doors);
+        Host.Set(manager, "_door", doors);
 
         Transform canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
         pauseBtn = Host.Button("Pause", canvas);
@@ -150,20 +147,20 @@ public class DodgeTests
         nextBtn = Host.Button("Next", nextUI.transform);
 
         ui = canvas.gameObject.AddComponent<DodgeGameUI>();
-        Set(ui, "_returnBtn", returnBtn);
-        Set(ui, "_pauseBtn", new[] { pauseBtn, retryBtn, returnBtn });
-        Set(ui, "_pauseUI", pausePanel.transform.GetChild(1).gameObject);
-        Set(ui, "_timeUI", timeText);
-        Set(ui, "_levelbtns", levelBtns);
-        Set(ui, "_vsDB", vsDB);
-        Set(ui, "_tipsDB", tipsDB);
-        Set(ui, "_againUI", againUI);
-        Set(ui, "_againbtn", againBtn);
-        Set(ui, "_nextUI", nextUI);
-        Set(ui, "_nextbtn", nextBtn);
-        Set(ui, "_texiao", new[] { Effect("Unlock1"), Effect("Unlock2") });
+        Host.Set(ui, "_returnBtn", returnBtn);
+        Host.Set(ui, "_pauseBtn", new[] { pauseBtn, retryBtn, returnBtn });
+        Host.Set(ui, "_pauseUI", pausePanel.transform.GetChild(1).gameObject);
+        Host.Set(ui, "_timeUI", timeText);
+        Host.Set(ui, "_levelbtns", levelBtns);
+        Host.Set(ui, "_vsDB", vsDB);
+        Host.Set(ui, "_tipsDB", tipsDB);
+        Host.Set(ui, "_againUI", againUI);
+        Host.Set(ui, "_againbtn", againBtn);
+        Host.Set(ui, "_nextUI", nextUI);
+        Host.Set(ui, "_nextbtn", nextBtn);
+        Host.Set(ui, "_texiao", new[] { Effect("Unlock1"), Effect("Unlock2") });
         ui._watchVideoContinue = offer;
-        Set(canvas.gameObject.AddComponent<DodgeIsChinese>(), "images",
+        Host.Set(canvas.gameObject.AddComponent<DodgeIsChinese>(), "images",
             new[] { Host.UI<Image>("PauseTitle", canvas), Host.UI<Image>("OverTitle", canvas), Host.UI<Image>("ClearTitle", canvas) });
 
         video = new GameObject("WatchVideoContinue").AddComponent<WatchVideoContinue>();
@@ -172,14 +169,14 @@ public class DodgeTests
         continueUI = Panel("ContinueUI", canvas, 2);
         yesBtn = Host.Button("Yes", continueUI.transform);
         noBtn = Host.Button("No", continueUI.transform);
-        Set(video, "_continueUI", continueUI);
-        Set(video, "_continuebtn", new[] { yesBtn, noBtn, Host.Button("Blink", continueUI.transform) });
+        Host.Set(video, "_continueUI", continueUI);
+        Host.Set(video, "_continuebtn", new[] { yesBtn, noBtn, Host.Button("Blink", continueUI.transform) });
         countText = Host.UI<Text>("Count", canvas);
         countText.gameObject.SetActive(false);
-        Set(video, "_time", countText);
+        Host.Set(video, "_time", countText);
         GameObject loadFail = Panel("LoadFail", canvas, 1);
-        Set(video, "_showloadfailUI", loadFail);
-        Set(video, "_showloadfailbtn", Host.Button("LoadFailOk", loadFail.transform));
+        Host.Set(video, "_showloadfailUI", loadFail);
+        Host.Set(video, "_showloadfailbtn", Host.Button("LoadFailOk", loadFail.transform));
     }
 
     static void Load(float ball = 1, bool continueOffer = false)

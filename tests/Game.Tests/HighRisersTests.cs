@@ -28,10 +28,6 @@ public class HighRisersTests
     }
     static Scene s;
 
-    static void Set(object o, string field, object value) =>
-        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, value);
-    static object Get(object o, string field) =>
-        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
     static GameObject Off(GameObject go) { go.SetActive(false); return go; }
     static Sprite Art(string name) => Resources.Load<Sprite>("HighRisers/" + name);
 
@@ -51,8 +47,8 @@ public class HighRisersTests
         s.background = s.bj[0].AddComponent<SpriteRenderer>();
         for (int i = 1; i < 7; i++) s.bj[i] = Off(Host.Obj("Side" + i));
         s.bgSprites = new[] { Art("BG0"), Art("BG1"), Art("BG2") };
-        Set(manager, "_bj", s.bj);
-        Set(manager, "_bgSprites", s.bgSprites);
+        Host.Set(manager, "_bj", s.bj);
+        Host.Set(manager, "_bgSprites", s.bgSprites);
         manager._watchVideoContinue = true;
 
         s.walls = Enumerable.Range(0, 9).Select(i =>
@@ -70,11 +66,11 @@ public class HighRisersTests
             return p;
         }).ToArray();
         s.bg = Host.Obj("BG").AddComponent<HighRisersBG>();
-        Set(s.bg, "_walls", s.walls);
-        Set(s.bg, "_end", Host.Prefab("End"));
-        Set(s.bg, "_bglength", 20);
-        Set(s.bg, "_decorates", new[] { Art("Window") });
-        Set(s.bg, "_prop", s.props);
+        Host.Set(s.bg, "_walls", s.walls);
+        Host.Set(s.bg, "_end", Host.Prefab("End"));
+        Host.Set(s.bg, "_bglength", 20);
+        Host.Set(s.bg, "_decorates", new[] { Art("Window") });
+        Host.Set(s.bg, "_prop", s.props);
 
         GameObject player = Host.Obj("Player", 0, Ground);
         Host.Box(player, 0.5f, 0.5f);
@@ -93,13 +89,13 @@ public class HighRisersTests
         Transform next = Host.Child(panel, "Next").transform;
         next.localScale = new Vector3(10, 10, 10);
         HighRisersTips tips = panel.AddComponent<HighRisersTips>();
-        Set(tips, "_prop", s.tipProps);
-        Set(tips, "_danger", new[] { Host.Child(panel, "Danger").transform });
-        Set(tips, "_arrow", new[] { arrow.transform });
-        Set(tips, "_dialogueBox", new[] { Host.Child(s.dialogue, "Box0").transform, Host.Child(panel, "Box1").transform, Host.Child(panel, "Box2").transform });
-        Set(tips, "_next", next);
-        Set(tips, "_hand", s.hands.Select(h => h.transform).ToArray());
-        Set(s.player, "_tips", mask);
+        Host.Set(tips, "_prop", s.tipProps);
+        Host.Set(tips, "_danger", new[] { Host.Child(panel, "Danger").transform });
+        Host.Set(tips, "_arrow", new[] { arrow.transform });
+        Host.Set(tips, "_dialogueBox", new[] { Host.Child(s.dialogue, "Box0").transform, Host.Child(panel, "Box1").transform, Host.Child(panel, "Box2").transform });
+        Host.Set(tips, "_next", next);
+        Host.Set(tips, "_hand", s.hands.Select(h => h.transform).ToArray());
+        Host.Set(s.player, "_tips", mask);
 
         GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
         canvas.AddComponent<Canvas>();
@@ -115,22 +111,22 @@ public class HighRisersTests
         s.pauseContinue = Host.Button("PauseContinue", pause.transform);
         s.pauseReturn = Host.Button("PauseReturn", pause.transform);
         s.pauseDB = Host.Armature(Off(Host.Obj("PauseDB")));
-        Set(pause, "_pausebtn", s.pauseBtn);
-        Set(pause, "_images", new[] { Off(Host.UI<Image>("Shade", canvas.transform).gameObject).GetComponent<Image>(), Host.UI<Image>("Grid", canvas.transform) });
-        Set(pause, "_continuebtn", s.pauseContinue);
-        Set(pause, "_returnbtn", s.pauseReturn);
-        Set(pause, "_run", Host.Obj("Run"));
-        Set(pause, "_pauseDB", s.pauseDB);
+        Host.Set(pause, "_pausebtn", s.pauseBtn);
+        Host.Set(pause, "_images", new[] { Off(Host.UI<Image>("Shade", canvas.transform).gameObject).GetComponent<Image>(), Host.UI<Image>("Grid", canvas.transform) });
+        Host.Set(pause, "_continuebtn", s.pauseContinue);
+        Host.Set(pause, "_returnbtn", s.pauseReturn);
+        Host.Set(pause, "_run", Host.Obj("Run"));
+        Host.Set(pause, "_pauseDB", s.pauseDB);
 
         HighRisersUI ui = canvas.AddComponent<HighRisersUI>();
-        Set(ui, "_levelbtns", s.levels);
-        Set(ui, "_levelUI", s.levelUI);
-        Set(ui, "_highText", s.high);
-        Set(ui, "_nextUI", s.nextUI);
-        Set(ui, "_returnUI", s.returnUI);
-        Set(ui, "_continuebtn", s.videoBtn);
-        Set(ui, "_tips", tips);
-        Set(ui, "_pause", pause);
+        Host.Set(ui, "_levelbtns", s.levels);
+        Host.Set(ui, "_levelUI", s.levelUI);
+        Host.Set(ui, "_highText", s.high);
+        Host.Set(ui, "_nextUI", s.nextUI);
+        Host.Set(ui, "_returnUI", s.returnUI);
+        Host.Set(ui, "_continuebtn", s.videoBtn);
+        Host.Set(ui, "_tips", tips);
+        Host.Set(ui, "_pause", pause);
 
         HighRisersGoods goods = Host.Obj("Goods").AddComponent<HighRisersGoods>();
         s.left = new[] { Host.Obj("Left0", -5, 0).transform, Host.Obj("Left1", -5, 8).transform };
@@ -140,8 +136,8 @@ public class HighRisersTests
         s.chinese = Off(Host.Obj("Chinese"));
         s.english = Off(Host.Obj("English"));
         HighRisersIsChanese lang = Host.Obj("IsChanese").AddComponent<HighRisersIsChanese>();
-        Set(lang, "_chanese", new[] { s.chinese });
-        Set(lang, "_english", new[] { s.english });
+        Host.Set(lang, "_chanese", new[] { s.chinese });
+        Host.Set(lang, "_english", new[] { s.english });
         lang.images = Enumerable.Range(0, 3).Select(i => Host.Obj("TipImage" + i).AddComponent<SpriteRenderer>()).ToArray();
 
         // The rewarded-video continue panel, shared with the other side games.
@@ -153,11 +149,11 @@ public class HighRisersTests
         s.video = Host.Obj("WatchVideoContinue").AddComponent<WatchVideoContinue>();
         s.video.HighRisers = true;
         s.video._watchVideoContinue = true;
-        Set(s.video, "_continueUI", s.videoUI);
-        Set(s.video, "_continuebtn", answers);
-        Set(s.video, "_time", Off(Host.UI<Text>("Time", canvas.transform).gameObject).GetComponent<Text>());
-        Set(s.video, "_showloadfailUI", Off(Host.Obj("LoadFail")));
-        Set(s.video, "_showloadfailbtn", Host.Button("LoadFailOk"));
+        Host.Set(s.video, "_continueUI", s.videoUI);
+        Host.Set(s.video, "_continuebtn", answers);
+        Host.Set(s.video, "_time", Off(Host.UI<Text>("Time", canvas.transform).gameObject).GetComponent<Text>());
+        Host.Set(s.video, "_showloadfailUI", Off(Host.Obj("LoadFail")));
+        Host.Set(s.video, "_showloadfailbtn", Host.Button("LoadFailOk"));
 
         s.hand = Host.Obj("PromptingHand1");
         s.hand.AddComponent<PromptingHand1>();
@@ -228,8 +224,8 @@ public class HighRisersTests
         Assert.True(s.bj[5].activeSelf && s.bj[6].activeSelf);
         Assert.False(s.bj[1].activeSelf || s.bj[3].activeSelf);
         Assert.False(s.levelUI.activeSelf);
-        Assert.Equal(225f, (float)Get(s.bg, "_endY"));
-        Assert.True((bool)Get(s.bg, "_fault"));
+        Assert.Equal(225f, (float)Host.Get(s.bg, "_endY"));
+        Assert.True((bool)Host.Get(s.bg, "_fault"));
         Assert.True(s.hand.activeSelf);
 
         // Level 2 climbs at 7 a second; the first tap also puts the hand away.

@@ -2,6 +2,7 @@
 // through PlayerLoop. Shared by every test file.
 using System;
 using System.Linq;
+using System.Reflection;
 using DragonBones;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -85,6 +86,36 @@ public static class Host
         b.gameObject.AddComponent<Image>();
         return b;
     }
+
+    /// <summary>What a making scene holds: the kept DataManager (the dish chosen, its first phase done) and
+    /// VoiceManager, the make timer and the GameManager with the dish's phase scenes.</summary>
+    public static GameManager MakingScene(string dish, params string[] phaseScenes)
+    {
+        new GameObject("DataManager").AddComponent<DataManager>();
+        new GameObject("VoiceManager").AddComponent<VoiceManager>();
+        DataManager.Instance.SaveSelectDish(dish);
+        Dish d = DataManager.Instance.GetDishData(dish);
+        d.curPhase = 1;
+        DataManager.Instance.UpdateDishData(d);
+        Obj("SushiMakeTimer").AddComponent<SushiMakeTimer>().textTime = UI<Text>("Time");
+        GameManager gm = Obj("GameManager").AddComponent<GameManager>();
+        gm.img = UI<Image>("ScrollImage");
+        gm.particleSystems = new ParticleSystem[0];
+        (gm.objWhole = Obj("Whole")).SetActive(false);
+        gm.objCloseBtn = Obj("Close");
+        gm.objGo = Obj("Go");
+        gm.scroll = Armature(Obj("Scroll"));
+        gm.scrollDishData = new[] { new ScrollDishData { dishName = dish,
+            phaseData = phaseScenes.Select(n => new ScrollPhaseData { animationName = n, gameName = n }).ToArray() } };
+        return gm;
+    }
+
+    /// <summary>Sets a field as the scene would, private [SerializeField] ones too.</summary>
+    public static void Set(object o, string field, object value) =>
+        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, value);
+
+    public static object Get(object o, string field) =>
+        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
 
     public static Vector3 ScreenOf(Vector3 world) => Camera.main.WorldToScreenPoint(world);
 

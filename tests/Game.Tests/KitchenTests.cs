@@ -13,24 +13,11 @@ public class KitchenTests
     static void Common(string dish)
     {
         Host.MainCamera();
-        new GameObject("DataManager").AddComponent<DataManager>();
-        DataManager.Instance.SaveSelectDish(dish);
-        Dish d = DataManager.Instance.GetDishData(dish);
-        d.curPhase = 1;
-        DataManager.Instance.UpdateDishData(d);
-        new GameObject("VoiceManager").AddComponent<VoiceManager>();
+        Host.MakingScene(dish, "this", Next);
         new GameObject("AudioManager").AddComponent<AudioManager>();
         new GameObject("SceneLoader").AddComponent<SceneLoader>();
-        new GameObject("SushiMakeTimer").AddComponent<SushiMakeTimer>().textTime = Host.UI<Text>("Time");
         Host.Armature(Host.Child(Host.Obj("TipsFinger"), "Finger")).transform.parent.gameObject.AddComponent<TipsFinger>();
         Host.Child(Host.Obj("TipsDirection"), "Arrow").transform.parent.gameObject.AddComponent<TipsDirection>();
-        GameManager gm = new GameObject("GameManager").AddComponent<GameManager>();
-        gm.img = Host.UI<Image>("Scroll");
-        (gm.objWhole = Host.Obj("Whole")).SetActive(false);
-        (gm.objCloseBtn, gm.objGo, gm.scroll) = (Host.Obj("Close"), Host.Obj("Go"), Host.Armature(Host.Obj("ScrollBone")));
-        gm.particleSystems = new ParticleSystem[0];
-        gm.scrollDishData = new[] { new ScrollDishData { dishName = dish, phaseData = new[] {
-            new ScrollPhaseData { animationName = "1", gameName = "this" }, new ScrollPhaseData { animationName = "2", gameName = Next } } } };
     }
 
     // GameFinished ran: the dish moved on a phase and the next phase's scene loads.

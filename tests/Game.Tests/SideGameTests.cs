@@ -303,31 +303,10 @@ public class SideGameTests
 
     // ---- making scenes that end in GameManager.GameFinished ----
 
-    /// <summary>What the title scene leaves running: the save (a dish chosen, past its first phase) and the voices.</summary>
-    static void Kept()
-    {
-        new GameObject("DataManager").AddComponent<DataManager>();
-        new GameObject("VoiceManager").AddComponent<VoiceManager>();
-        DataManager.Instance.SaveSelectDish(DishName);
-        Dish dish = DataManager.Instance.GetDishData(DishName);
-        dish.curPhase = 1;
-        DataManager.Instance.UpdateDishData(dish);
-    }
-
     static void MakingScene()
     {
         Host.MainCamera();
-        Host.Obj("SushiMakeTimer").AddComponent<SushiMakeTimer>().textTime = Host.UI<Text>("TimeText");
-        GameManager gm = Host.Obj("GameManager").AddComponent<GameManager>();
-        gm.img = Host.UI<Image>("ScrollImg");
-        gm.particleSystems = new ParticleSystem[0];
-        gm.objWhole = Host.Obj("Whole");
-        gm.objWhole.SetActive(false);
-        gm.objCloseBtn = Host.Obj("CloseBtn");
-        gm.objGo = Host.Obj("Go");
-        gm.scroll = Host.Armature(Host.Obj("Scroll"));
-        ScrollPhaseData phase = new ScrollPhaseData { animationName = "Phase", gameName = "下一阶段" };
-        gm.scrollDishData = new[] { new ScrollDishData { dishName = DishName, phaseData = new[] { phase, phase, phase } } };
+        Host.MakingScene(DishName, "下一阶段", "下一阶段", "下一阶段");
     }
 
     static bool Finished() => Host.Logged("当前菜式" + DishName);
@@ -359,7 +338,6 @@ public class SideGameTests
     public void Crab_ThreeClicksPeelEachCrab_ThenTimeRecordedAndGameFinished()
     {
         Host.Reset();
-        Kept();
         Host.Load("剥蟹", BuildCrab);
         Crab[] crabs = Object.FindObjectsOfType<Crab>().OrderBy(c => c.name).ToArray();
 
@@ -434,7 +412,6 @@ public class SideGameTests
     public void Jigsaw_PiecesSnapThenBottlesPourOnBowl_FinishesAndCallsGameFinished()
     {
         Host.Reset();
-        Kept();
         Host.Load("拼盘", BuildJigsaw);
         JigsawPuzzleManager m = JigsawPuzzleManager.Instance();
 

@@ -21,32 +21,11 @@ public class SushiPhaseTests
         return c;
     }
 
-    /// <summary>What every making scene holds (camera, the kept managers, the timer, the game manager)
-    /// with the saved dish at its last phase, so GameFinished ends in a load of 餐馆内部.</summary>
+    /// <summary>A making scene at the dish's last phase, so GameFinished ends in a load of 餐馆内部.</summary>
     static void Common(string dish, string scene, float cameraSize = 5f)
     {
         Host.MainCamera(cameraSize);
-        new GameObject("DataManager").AddComponent<DataManager>();
-        new GameObject("VoiceManager").AddComponent<VoiceManager>();
-        DataManager.Instance.SaveSelectDish(dish);
-        Dish d = DataManager.Instance.GetDishData(dish);
-        d.curPhase = 1;
-        DataManager.Instance.UpdateDishData(d);
-
-        Text time = Host.UI<Text>("TimeText");
-        Add<SushiMakeTimer>(new GameObject("SushiMakeTimer"), t => t.textTime = time);
-
-        Add<GameManager>(new GameObject("GameManager"), g =>
-        {
-            g.scroll = Host.Armature(Host.Obj("Scroll"));
-            g.particleSystems = new ParticleSystem[0];
-            g.objWhole = Host.Obj("Whole");
-            g.objWhole.SetActive(false);
-            g.objCloseBtn = Host.Obj("Close");
-            g.objGo = Host.Obj("Go");
-            g.img = Host.UI<Image>("Img");
-            g.scrollDishData = new[] { new ScrollDishData { dishName = dish, phaseData = new[] { new ScrollPhaseData { animationName = "Roll", gameName = scene } } } };
-        });
+        Host.MakingScene(dish, scene);
     }
 
     static bool Finished() => Host.RunUntil(() => Host.Scene == "餐馆内部", 10);
