@@ -8,38 +8,28 @@ using UnityEngine.UI;
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InBack, OutBack, InOutBack }
-    public enum LoopType { Restart, Yoyo, Incremental }
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum Ease { Linear, OutQuad, OutCubic, OutBack }
+    public enum LoopType { Restart, Yoyo }
 
     public abstract class Tween
     {
         public TweenCallback onComplete;
-        public TweenCallback onUpdate;
         internal UnityEngine.Object target;
-        internal float duration, elapsed, delay;
+        internal float duration, elapsed;
         internal int loops = 1, loopsDone;
         internal LoopType loopType;
         internal Ease ease = Ease.OutQuad;
-        internal bool paused, killed, forward = true;
+        internal bool killed, forward = true;
         internal abstract void Apply(float eased);
-        public bool IsPlaying() => !paused && !killed;
-        public bool IsActive() => !killed;
 
         internal static float Evaluate(Ease e, float t)
         {
             switch (e)
             {
                 case Ease.Linear: return t;
-                case Ease.InQuad: return t * t;
-                case Ease.OutQuad: case Ease.Unset: return t * (2 - t);
-                case Ease.InOutQuad: return t < 0.5f ? 2 * t * t : -1 + (4 - 2 * t) * t;
-                case Ease.InCubic: return t * t * t;
+                case Ease.OutQuad: return t * (2 - t);
                 case Ease.OutCubic: { float u = t - 1; return u * u * u + 1; }
                 case Ease.OutBack: { const float s = 1.70158f; float u = t - 1; return u * u * ((s + 1) * u + s) + 1; }
-                case Ease.InBack: { const float s = 1.70158f; return t * t * ((s + 1) * t - s); }
-                case Ease.InSine: return 1 - Mathf.Cos(t * Mathf.PI / 2);
-                case Ease.OutSine: return Mathf.Sin(t * Mathf.PI / 2);
                 default: return t;
             }
         }
@@ -49,14 +39,11 @@ namespace DG.Tweening
         {
             if (killed) return false;
             if (target is object && target == null) { killed = true; return false; }
-            if (paused) return true;
-            if (delay > 0) { delay -= dt; if (delay > 0) return true; dt = -delay; delay = 0; }
             elapsed += dt;
             while (true)
             {
                 float t = duration <= 0 ? 1f : Mathf.Clamp01(elapsed / duration);
                 Apply(Evaluate(ease, forward ? t : 1 - t));
-                onUpdate?.Invoke();
                 if (t < 1f) return true;
                 loopsDone++;
                 if (loops >= 0 && loopsDone >= loops)
@@ -98,14 +85,6 @@ namespace DG.Tweening
             tweens.Add(t);
         }
         static void Hook() => PlayerLoop.tickers.Add(dt => { foreach (Tween t in tweens.ToArray()) if (!t.Advance(dt)) tweens.Remove(t); });
-        public static int Kill(object target, bool complete = false)
-        {
-            int n = 0;
-            foreach (Tween t in tweens.ToArray()) if (ReferenceEquals(t.target, target)) { t.Kill(complete); n++; }
-            return n;
-        }
-        public static void KillAll() { foreach (Tween t in tweens.ToArray()) t.killed = true; tweens.Clear(); }
-        public static void Init() { }
     }
 
     public static class TweenSettingsExtensions
@@ -113,24 +92,7 @@ namespace DG.Tweening
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
         public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops == 0 ? 1 : loops; return t; }
         public static T SetLoops<T>(this T t, int loops, LoopType type) where T : Tween { t.loops = loops == 0 ? 1 : loops; t.loopType = type; return t; }
-        public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
-        public static T SetUpdate<T>(this T t, bool independent) where T : Tween => t;
-        public static T SetAutoKill<T>(this T t, bool auto) where T : Tween => t;
-    }
-
-    public static class TweenExtensions
-    {
-        public static void Kill(this Tween t, bool complete = false)
-        {
-            if (t.killed) return;
-            if (complete) { t.Apply(Tween.Evaluate(t.ease, t.forward ? 1 : 0)); t.killed = true; t.onComplete?.Invoke(); }
-            t.killed = true;
-        }
-        public static void Pause(this Tween t) => t.paused = true;
-        public static void Play(this Tween t) => t.paused = false;
-        public static void Complete(this Tween t) => t.Kill(true);
     }
 
     public static class ShortcutExtensions
@@ -142,18 +104,17 @@ namespace DG.Tweening
 
         public static Tweener DOMove(this UnityEngine.Transform t, Vector3 to, float d, bool snapping = false) => V3(t, t.position, to, d, v => t.position = v);
         public static Tweener DOMoveX(this UnityEngine.Transform t, float to, float d, bool snapping = false) => F(t, t.position.x, to, d, v => { Vector3 p = t.position; p.x = v; t.position = p; });
-        public static Tweener DOMoveY(this UnityEngine.Transform t, float to, float d, bool snapping = false) => F(t, t.position.y, to, d, v => { Vector3 p = t.position; p.y = v; t.position = p; });
         public static Tweener DOLocalMove(this UnityEngine.Transform t, Vector3 to, float d, bool snapping = false) => V3(t, t.localPosition, to, d, v => t.localPosition = v);
         public static Tweener DOLocalMoveX(this UnityEngine.Transform t, float to, float d, bool snapping = false) => F(t, t.localPosition.x, to, d, v => { Vector3 p = t.localPosition; p.x = v; t.localPosition = p; });
         public static Tweener DOLocalMoveY(this UnityEngine.Transform t, float to, float d, bool snapping = false) => F(t, t.localPosition.y, to, d, v => { Vector3 p = t.localPosition; p.y = v; t.localPosition = p; });
         public static Tweener DOScale(this UnityEngine.Transform t, Vector3 to, float d) => V3(t, t.localScale, to, d, v => t.localScale = v);
         public static Tweener DOScale(this UnityEngine.Transform t, float to, float d) => t.DOScale(new Vector3(to, to, to), d);
-        public static Tweener DORotate(this UnityEngine.Transform t, Vector3 to, float d, RotateMode mode = RotateMode.Fast)
+        public static Tweener DORotate(this UnityEngine.Transform t, Vector3 to, float d)
         {
             Vector3 from = t.eulerAngles;
             return V3(t, from, Nearest(from, to), d, v => t.eulerAngles = v);
         }
-        public static Tweener DOLocalRotate(this UnityEngine.Transform t, Vector3 to, float d, RotateMode mode = RotateMode.Fast)
+        public static Tweener DOLocalRotate(this UnityEngine.Transform t, Vector3 to, float d)
         {
             Vector3 from = t.localEulerAngles;
             return V3(t, from, Nearest(from, to), d, v => t.localEulerAngles = v);
@@ -173,17 +134,9 @@ namespace DG.Tweening
         }
         public static Tweener DOAnchorPosX(this RectTransform t, float to, float d, bool snapping = false) => F(t, t.anchoredPosition.x, to, d, v => t.anchoredPosition = new Vector2(v, t.anchoredPosition.y));
         public static Tweener DOAnchorPosY(this RectTransform t, float to, float d, bool snapping = false) => F(t, t.anchoredPosition.y, to, d, v => t.anchoredPosition = new Vector2(t.anchoredPosition.x, v));
-        public static Tweener DOAnchorPos(this RectTransform t, Vector2 to, float d, bool snapping = false) => V3(t, t.anchoredPosition, to, d, v => t.anchoredPosition = v);
         public static Tweener DOOrthoSize(this Camera c, float to, float d) => F(c, c.orthographicSize, to, d, v => c.orthographicSize = v);
         public static Tweener DOFade(this Material m, float to, float d) => F(m, m.color.a, to, d, v => { Color c = m.color; c.a = v; m.color = c; });
         public static Tweener DOFade(this Graphic g, float to, float d) => F(g, g.color.a, to, d, v => g.color = new Color(g.color.r, g.color.g, g.color.b, v));
         public static Tweener DOFade(this SpriteRenderer s, float to, float d) => F(s, s.color.a, to, d, v => s.color = new Color(s.color.r, s.color.g, s.color.b, v));
-        public static Tweener DOColor(this SpriteRenderer s, Color to, float d)
-        {
-            Color from = s.color;
-            return new Tweener(s, d, e => s.color = new Color(from.r + (to.r - from.r) * e, from.g + (to.g - from.g) * e, from.b + (to.b - from.b) * e, from.a + (to.a - from.a) * e));
-        }
-        public static int DOKill(this Component c, bool complete = false) => DOTween.Kill(c, complete);
-        public static int DOKill(this Material m, bool complete = false) => DOTween.Kill(m, complete);
     }
 }

@@ -14,12 +14,6 @@ namespace DragonBones
         public const string START = "start";
         public const string LOOP_COMPLETE = "loopComplete";
         public const string COMPLETE = "complete";
-        public const string FADE_IN = "fadeIn";
-        public const string FADE_IN_COMPLETE = "fadeInComplete";
-        public const string FADE_OUT = "fadeOut";
-        public const string FADE_OUT_COMPLETE = "fadeOutComplete";
-        public const string FRAME_EVENT = "frameEvent";
-        public const string SOUND_EVENT = "soundEvent";
         public string type;
         public string name;
         public Armature armature;
@@ -156,7 +150,6 @@ namespace DragonBones
         {
             if (listeners.TryGetValue(type, out List<ListenerDelegate<EventObject>> list)) list.Remove(listener);
         }
-        public bool HasDBEventListener(string type) => listeners.TryGetValue(type, out List<ListenerDelegate<EventObject>> l) && l.Count > 0;
 
         internal void Dispatch(string type, AnimationState state)
         {

@@ -9,7 +9,6 @@ namespace Umeng
         public static void onPause() => Log("pause");
         public static void onResume() => Log("resume");
         public static void onKillProcess() => Log("kill process");
-        public static void Event(string eventId) => Log("event " + eventId);
     }
 
     public class GA : Analytics

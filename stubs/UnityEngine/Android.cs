@@ -21,7 +21,6 @@ namespace UnityEngine
             if (typeof(AndroidJavaObject).IsAssignableFrom(typeof(T))) return (T)(object)new AndroidJavaObject(className + "." + field);
             return default;
         }
-        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

@@ -22,7 +22,6 @@ namespace UnityEngine
             if (parent != null) t.SetParent(parent, worldPositionStays && !position.HasValue);
             if (position.HasValue) t.position = position.Value;
             if (rotation.HasValue) t.rotation = rotation.Value;
-            if (!srcGo.isPrefab && srcGo.transform.parentField == null && parent == null) { }
             copy.name = srcGo.name + "(Clone)";
             if (copy.InScene && copy.activeInHierarchy)
             {

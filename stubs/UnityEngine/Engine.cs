@@ -17,7 +17,6 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static int frameCount { get; private set; }
         internal static void BeginFrame(float dt)
         {
@@ -42,13 +41,12 @@ namespace UnityEngine
     public static class Input
     {
         static Vector3 mouse;
-        static bool held, prevHeld, downNow, upNow, pendingDown, pendingUp;
+        static bool held, downNow, upNow, pendingDown, pendingUp;
         static readonly HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
         public static Vector3 mousePosition => mouse;
         /// <summary>Fingers on the screen: the host sets it (PlayerLoop.SetTouches); at least one while the button is held.</summary>
         public static int touchCount { get => held ? Math.Max(1, touches) : touches; internal set => touches = value; }
         static int touches;
-        public static bool multiTouchEnabled { get; set; } = true;
         public static Touch GetTouch(int index) => new Touch
         {
             fingerId = index,
@@ -59,8 +57,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int b) => b == 0 && downNow;
         public static bool GetMouseButtonUp(int b) => b == 0 && upNow;
         public static bool GetKeyDown(KeyCode k) => keysDown.Contains(k);
-        public static bool GetKey(KeyCode k) => keysDown.Contains(k);
-        public static bool GetKeyUp(KeyCode k) => false;
         internal static void SetMouse(Vector3 p, bool h)
         {
             mouse = p;
@@ -76,7 +72,7 @@ namespace UnityEngine
             keysDown.Clear(); keysDown.UnionWith(pendingKeys); pendingKeys.Clear();
         }
         internal static void EndFrame() { downNow = upNow = false; if (!held) touches = 0; }
-        internal static void Reset() { mouse = Vector3.zero; held = prevHeld = downNow = upNow = pendingDown = pendingUp = false; touches = 0; pendingKeys.Clear(); keysDown.Clear(); }
+        internal static void Reset() { mouse = Vector3.zero; held = downNow = upNow = pendingDown = pendingUp = false; touches = 0; pendingKeys.Clear(); keysDown.Clear(); }
     }
 
     public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
@@ -100,22 +96,15 @@ namespace UnityEngine
                 _orientation = value;
             }
         }
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; }
-        public static bool autorotateToLandscapeRight { get; set; }
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static int sleepTimeout { get; set; }
         internal static void Reset() { _orientation = ScreenOrientation.LandscapeLeft; width = 1920; height = 1080; }
     }
 
-    public enum RuntimePlatform { WindowsEditor = 7, Android = 11, IPhonePlayer = 8, LinuxPlayer = 13 }
 
     public static class Application
     {
         static string dataPath;
         public static bool isPlaying => true;
         public static bool isEditor => false;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool hasQuit { get; private set; }
         public static string persistentDataPath
         {
@@ -135,7 +124,6 @@ namespace UnityEngine
             foreach (GameObject g in PlayerLoop.SceneObjects()) g.SendMessage("OnApplicationQuit");
         }
         public static void LoadLevel(string name) => UnityEngine.SceneManagement.SceneManager.LoadScene(name);
-        public static int targetFrameRate { get; set; }
     }
 
     public static class PlayerPrefs
@@ -148,7 +136,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float def = 0f) => prefs.TryGetValue(key, out object v) && v is float f ? f : def;
         public static string GetString(string key, string def = "") => prefs.TryGetValue(key, out object v) && v is string s ? s : def;
         public static bool HasKey(string key) => prefs.ContainsKey(key);
-        public static void DeleteKey(string key) => prefs.Remove(key);
         public static void DeleteAll() => prefs.Clear();
         public static void Save() { }
     }
@@ -167,19 +154,14 @@ namespace UnityEngine
         public static void Log(object message) => Write("", message);
         public static void Log(object message, Object context) => Write("", message);
         public static void LogWarning(object message) => Write("Warning: ", message);
-        public static void LogError(object message) => Write("Error: ", message);
-        public static void LogException(Exception e) => Write("Exception: ", e);
-        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
         public static void DrawLine(Vector3 a, Vector3 b) { }
         public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-        public static void DrawRay(Vector3 a, Vector3 d) { }
     }
 
     public class TextAsset : Object
     {
         public string text { get; }
         public TextAsset(string text) { this.text = text; }
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
     }
     /// <summary>Art is missing: a blank placeholder named after its file.</summary>
     public class Sprite : Object
@@ -209,7 +191,6 @@ namespace UnityEngine
         /// <summary>Immediate-mode GUI: nothing is drawn, so no button is ever pressed.</summary>
         public static bool Button(Rect position, string text) => false;
     }
-    public class Shader : Object { public static Shader Find(string n) => new Shader { name = n }; }
 
     public static class Resources
     {
@@ -274,6 +255,5 @@ namespace UnityEngine
                 objectType.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).Cast<System.Reflection.MemberInfo>().ToList();
         }
         public static T FromJson<T>(string json) => Newtonsoft.Json.JsonConvert.DeserializeObject<T>(json, settings);
-        public static string ToJson(object obj) => Newtonsoft.Json.JsonConvert.SerializeObject(obj, settings);
     }
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
         readonly int id = nextId++;
         string _name = "";
         public virtual string name { get => _name; set => _name = value; }
-        public int GetInstanceID() => id;
         public override string ToString() => name + " (" + GetType().Name + ")";
         public override bool Equals(object o) => base.Equals(o);
         public override int GetHashCode() => id;
@@ -234,9 +233,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => PlayerLoop.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => PlayerLoop.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
     }
 
     public class Component : Object
@@ -295,7 +291,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName) => PlayerLoop.CancelInvoke(this, methodName);
         public bool IsInvoking(string methodName) => PlayerLoop.IsInvoking(this, methodName);
         public bool IsInvoking() => PlayerLoop.IsInvoking(this, null);
-        public static void print(object message) => Debug.Log(message);
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

@@ -8,7 +8,6 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
     public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
-    public enum ForceMode2D { Force = 0, Impulse = 1 }
 
     public sealed class Rigidbody2D : Component
     {
@@ -22,16 +21,9 @@ namespace UnityEngine
         public RigidbodyConstraints2D constraints;
         internal Vector2 force;
         internal Vector2? moveTarget;
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        public void AddForce(Vector2 f) => AddForce(f, ForceMode2D.Force);
-        public void AddForce(Vector2 f, ForceMode2D mode)
-        {
-            if (mode == ForceMode2D.Impulse) velocity += f / mass; else force += f;
-        }
+        public void AddForce(Vector2 f) => force += f;
         public void MovePosition(Vector2 p) => moveTarget = p;
-        public void Sleep() { }
-        public void WakeUp() { }
 
         internal void Step(float dt)
         {
@@ -127,17 +119,7 @@ namespace UnityEngine
         public Vector2 point { get; internal set; }
         public float distance { get; internal set; }
         public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
         public static implicit operator bool(RaycastHit2D h) => h.collider != null;
-    }
-
-    public struct LayerMask
-    {
-        public int value;
-        public static int GetMask(params string[] names) => -1;
-        public static int NameToLayer(string name) => 0;
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
     }
 
     public static class Physics2D
@@ -157,28 +139,32 @@ namespace UnityEngine
             Triggers();
         }
 
-        static bool Overlap(Collider2D a, Collider2D b)
+        /// <summary>pa and pb are the world polygons of a and b (null for a circle).</summary>
+        static bool Overlap(Collider2D a, Vector2[] pa, Collider2D b, Vector2[] pb)
         {
             bool ac = a.IsCircle(out Vector2 ca, out float ra), bc = b.IsCircle(out Vector2 cb, out float rb);
             if (ac && bc) return (ca - cb).sqrMagnitude <= (ra + rb) * (ra + rb);
-            if (ac) return Geometry.CirclePolygon(ca, ra, b.WorldPolygon());
-            if (bc) return Geometry.CirclePolygon(cb, rb, a.WorldPolygon());
-            return Geometry.PolygonsOverlap(a.WorldPolygon(), b.WorldPolygon());
+            if (ac) return Geometry.CirclePolygon(ca, ra, pb);
+            if (bc) return Geometry.CirclePolygon(cb, rb, pa);
+            return Geometry.PolygonsOverlap(pa, pb);
         }
 
         static void Triggers()
         {
             Collider2D[] all = AllColliders().ToArray();
+            // Each collider's body and shape, worked out once per step rather than once per pair.
+            Rigidbody2D[] bodies = all.Select(c => c.attachedRigidbody).ToArray();
+            Vector2[][] polygons = all.Select(c => c.IsCircle(out _, out _) ? null : c.WorldPolygon()).ToArray();
             HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Length; i++)
                 for (int j = i + 1; j < all.Length; j++)
                 {
                     Collider2D a = all[i], b = all[j];
                     if (!a.isTrigger && !b.isTrigger) continue;
-                    Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody2D ra = bodies[i], rb = bodies[j];
                     if (ra == null && rb == null) continue;
                     if (ra != null && ra == rb) continue;
-                    if (Overlap(a, b)) now.Add((a, b));
+                    if (Overlap(a, polygons[i], b, polygons[j])) now.Add((a, b));
                 }
             foreach ((Collider2D a, Collider2D b) in now.ToArray())
                 if (!touching.Contains((a, b)))

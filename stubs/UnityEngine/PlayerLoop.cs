@@ -19,11 +19,6 @@ namespace UnityEngine
     }
     public class YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-    public sealed class WaitForSecondsRealtime : YieldInstruction { internal float seconds; public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; } }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitUntil : YieldInstruction { internal Func<bool> pred; public WaitUntil(Func<bool> predicate) { pred = predicate; } }
-    public sealed class WaitWhile : YieldInstruction { internal Func<bool> pred; public WaitWhile(Func<bool> predicate) { pred = predicate; } }
 
     /// <summary>
     /// The host's side of the engine: it runs frames, feeds input and serves prefabs. Everything runs
@@ -67,11 +62,10 @@ namespace UnityEngine
             if (Time.fixedDeltaTime > 0 && fixedAccumulator > Time.fixedDeltaTime) fixedAccumulator = 0;
             StartPending();
             ForEachBehaviour(b => { if (b.started) Call(b, "Update"); });
-            RunCoroutines(false);
+            RunCoroutines();
             RunInvokes();
             foreach (Action<float> t in tickers.ToArray()) t(Time.deltaTime);
             ForEachBehaviour(b => { if (b.started) Call(b, "LateUpdate"); });
-            RunCoroutines(true);
             RunDestroys();
             if (pendingScene != null) DoLoadScene();
             Input.EndFrame();
@@ -268,22 +262,17 @@ namespace UnityEngine
 
         static bool Alive(Coroutine co) => !co.stopped && !co.done && !co.owner.destroyed && co.owner.gameObject.activeInHierarchy;
 
-        static void RunCoroutines(bool endOfFrame)
+        static void RunCoroutines()
         {
             foreach (Coroutine co in coroutines.ToArray())
             {
                 if (!Alive(co)) { coroutines.Remove(co); continue; }
                 object w = co.waiting;
-                if (endOfFrame != w is WaitForEndOfFrame) continue;
                 bool ready;
                 switch (w)
                 {
                     case null: ready = true; break;
                     case WaitForSeconds _: co.waitLeft -= Time.deltaTime; ready = co.waitLeft <= 0f; break;
-                    case WaitForSecondsRealtime _: co.waitLeft -= Time.unscaledDeltaTime; ready = co.waitLeft <= 0f; break;
-                    case WaitUntil u: ready = u.pred(); break;
-                    case WaitWhile ww: ready = !ww.pred(); break;
-                    case Coroutine other: ready = other.done || other.stopped; break;
                     default: ready = true; break;
                 }
                 if (ready) Step(co);
@@ -301,7 +290,6 @@ namespace UnityEngine
                 if (y is IEnumerator nested && !(y is Coroutine)) { co.stack.Push(nested); continue; }
                 co.waiting = y;
                 if (y is WaitForSeconds s) co.waitLeft = s.seconds;
-                if (y is WaitForSecondsRealtime r) co.waitLeft = r.seconds;
                 return;
             }
             co.done = true;

@@ -16,7 +16,6 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction a) => listeners.Remove(a);
         public void RemoveAllListeners() => listeners.Clear();
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
-        public int GetPersistentEventCount() => 0;
     }
 
     public class UnityEvent<T0>
@@ -40,7 +39,6 @@ namespace UnityEngine.UI
         public Material material;
         public RectTransform rectTransform => transform as RectTransform;
         public void SetNativeSize() { }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color.a = alpha; }
 
         /// <summary>The top UI graphic under a screen point: its RectTransform's world position is in screen pixels.</summary>
         internal static GameObject HitUI(Vector3 screen)
@@ -62,28 +60,17 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
         public Sprite sprite;
-        public Sprite overrideSprite { get => sprite; set => sprite = value; }
-        public float fillAmount = 1f;
         public Type type;
-        public FillMethod fillMethod;
-        public bool preserveAspect;
     }
 
-    public class RawImage : MaskableGraphic { public Texture texture; }
 
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
-        public Font font;
     }
-    public class Font : Object { }
 
     public class Shadow : Behaviour { public Color effectColor; }
-    public class Outline : Shadow { }
 
     public class Selectable : Behaviour
     {
@@ -103,7 +90,6 @@ namespace UnityEngine.UI
     {
         public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
-        public ToggleGroup group;
         bool _isOn = true;
         public bool isOn
         {
@@ -112,51 +98,21 @@ namespace UnityEngine.UI
             {
                 if (_isOn == value) return;
                 _isOn = value;
-                if (value && group != null) foreach (Toggle t in group.toggles.Where(t => t != this).ToArray()) t.isOn = false;
                 onValueChanged.Invoke(value);
             }
         }
-        public void SetIsOnWithoutNotify(bool v) => _isOn = v;
         public void OnPointerClick(PointerEventData eventData) { if (interactable && isActiveAndEnabled) isOn = !isOn; }
     }
-    public class ToggleGroup : Behaviour
-    {
-        internal List<Toggle> toggles => FindObjectsOfType<Toggle>().Where(t => t.group == this).ToList();
-        public bool allowSwitchOff;
-    }
-
-    public class Slider : Selectable
-    {
-        public class SliderEvent : UnityEvent<float> { }
-        public SliderEvent onValueChanged = new SliderEvent();
-        public float minValue, maxValue = 1f;
-        float _value;
-        public float value { get => _value; set { float v = Mathf.Clamp(value, minValue, maxValue); if (v == _value) return; _value = v; onValueChanged.Invoke(v); } }
-    }
-
     public class ScrollRect : Behaviour
     {
-        public class ScrollRectEvent : UnityEvent<Vector2> { }
-        public RectTransform content;
-        public bool horizontal = true, vertical = true;
-        public ScrollRectEvent onValueChanged = new ScrollRectEvent();
-        Vector2 _normalized;
-        public Vector2 normalizedPosition { get => _normalized; set { _normalized = value; onValueChanged.Invoke(value); } }
-        public float horizontalNormalizedPosition { get => _normalized.x; set => normalizedPosition = new Vector2(value, _normalized.y); }
-        public float verticalNormalizedPosition { get => _normalized.y; set => normalizedPosition = new Vector2(_normalized.x, value); }
     }
 
     public class CanvasScaler : Behaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-        public ScaleMode uiScaleMode;
         public Vector2 referenceResolution = new Vector2(800, 600);
-        public float matchWidthOrHeight;
     }
 
     public class GraphicRaycaster : Behaviour { }
-    public class Mask : Behaviour { }
-    public class LayoutElement : Behaviour { }
 }
 
 namespace UnityEngine.EventSystems
@@ -173,7 +129,6 @@ namespace UnityEngine.EventSystems
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public GameObject selectedObject;
     }
 
     public class PointerEventData : BaseEventData
@@ -183,13 +138,11 @@ namespace UnityEngine.EventSystems
         public Vector2 pressPosition;
         public Vector2 delta;
         public GameObject pointerPress;
-        public GameObject pointerEnter;
         public RaycastResult pointerCurrentRaycast;
         public int pointerId;
     }
 
-    public class BaseInputModule : Behaviour { }
-    public class StandaloneInputModule : BaseInputModule { }
+    public class StandaloneInputModule : Behaviour { }
 
     public class EventSystem : Behaviour
     {
@@ -200,8 +153,6 @@ namespace UnityEngine.EventSystems
         /// <summary>True when the pointer is over a UI graphic.</summary>
         public bool IsPointerOverGameObject() => PlayerLoop.HitAt(Input.mousePosition, true) != null;
         public bool IsPointerOverGameObject(int pointerId) => IsPointerOverGameObject();
-        public GameObject currentSelectedGameObject { get; set; }
-        public void SetSelectedGameObject(GameObject go) => currentSelectedGameObject = go;
     }
 }
 
@@ -213,8 +164,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded => name != null;
-        public bool IsValid() => name != null;
     }
 
     public static class SceneManager
