@@ -140,6 +140,11 @@ public class HighRisersPlayer : MonoBehaviour
 
     private int GetFloors()
     {
+        // A press on UI (the pause button, say) is not a jump.
+        if (CheckClickUIObj.CheckIsClickUIObj())
+        {
+            return 0;
+        }
         // Several fingers: one floor for each finger that touched down this frame.
         if (Input.touchCount > 1)
         {

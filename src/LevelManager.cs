@@ -92,6 +92,7 @@ public class LevelManager : MonoBehaviour
     public void NextLevel()
     {
         _isTime = false;
+        Singleton<CountTimer>.Instance.RemoveTimer("总时间");
         curLevel++;
         // After the last level the saved level wraps back to 1, and no ad is shown or play
         // counted.

@@ -188,8 +188,10 @@ namespace UnityEngine
     }
     public static class GUI
     {
-        /// <summary>Immediate-mode GUI: nothing is drawn, so no button is ever pressed.</summary>
-        public static bool Button(Rect position, string text) => false;
+        /// <summary>Immediate-mode GUI: nothing is drawn; a button answers true in the frame the left button goes
+        /// down inside its rect (GUI y counts from the top of the screen).</summary>
+        public static bool Button(Rect position, string text) =>
+            Input.GetMouseButtonDown(0) && position.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y));
     }
 
     public static class Resources

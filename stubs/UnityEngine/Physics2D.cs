@@ -1,4 +1,5 @@
-// Plain stand-in for Unity: 2D colliders, rigidbodies (moved by velocity, force and gravity; no collision solving), triggers and raycasts.
+// Plain stand-in for Unity: 2D colliders, rigidbodies (moved by velocity, force and gravity; no collision solving but
+// a dynamic body's MovePosition, which stops at other bodies' solid colliders), triggers and raycasts.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,7 +34,8 @@ namespace UnityEngine
             {
                 Vector2 t = moveTarget.Value;
                 moveTarget = null;
-                transform.position = new Vector3(t.x, t.y, p.z);
+                Vector3 to = new Vector3(t.x, t.y, p.z);
+                transform.position = bodyType == RigidbodyType2D.Dynamic ? Physics2D.Sweep(this, p, to) : to;
                 force = Vector2.zero;
                 return;
             }
@@ -139,6 +141,50 @@ namespace UnityEngine
             Triggers();
         }
 
+        static Vector2[] Shape(Collider2D c) => c.IsCircle(out _, out _) ? null : c.WorldPolygon();
+
+        /// <summary>How far a dynamic body's MovePosition gets on the way from 'from' to 'to': it stops where one
+        /// of its solid colliders would start to overlap a solid collider of another body. Pairs that
+        /// overlap at the start do not stop it.</summary>
+        internal static Vector3 Sweep(Rigidbody2D body, Vector3 from, Vector3 to)
+        {
+            Collider2D[] solid = AllColliders().Where(c => !c.isTrigger).ToArray();
+            Collider2D[] own = solid.Where(c => c.attachedRigidbody == body).ToArray();
+            Collider2D[] others = solid.Where(c => c.attachedRigidbody != body).ToArray();
+            Vector2[][] otherShapes = others.Select(Shape).ToArray();
+            HashSet<(int, int)> overlapping = new HashSet<(int, int)>();
+            bool Blocked(Vector3 at, bool start)
+            {
+                body.transform.position = at;
+                bool blocked = false;
+                for (int i = 0; i < own.Length; i++)
+                {
+                    Vector2[] shape = Shape(own[i]);
+                    for (int j = 0; j < others.Length; j++)
+                        if (Overlap(own[i], shape, others[j], otherShapes[j]) && !overlapping.Contains((i, j)))
+                        {
+                            if (start) overlapping.Add((i, j)); else blocked = true;
+                        }
+                }
+                return blocked;
+            }
+            Blocked(from, true);
+            // Steps of at most 0.05 so a thin collider is not jumped over, then halving to the contact.
+            int n = Math.Max(1, (int)Math.Ceiling((to - from).magnitude / 0.05f));
+            for (int i = 1; i <= n; i++)
+            {
+                if (!Blocked(Vector3.Lerp(from, to, (float)i / n), false)) continue;
+                float free = (i - 1f) / n, hit = (float)i / n;
+                for (int k = 0; k < 12; k++)
+                {
+                    float mid = (free + hit) / 2;
+                    if (Blocked(Vector3.Lerp(from, to, mid), false)) hit = mid; else free = mid;
+                }
+                return Vector3.Lerp(from, to, free);
+            }
+            return to;
+        }
+
         /// <summary>pa and pb are the world polygons of a and b (null for a circle).</summary>
         static bool Overlap(Collider2D a, Vector2[] pa, Collider2D b, Vector2[] pb)
         {
@@ -154,7 +200,7 @@ namespace UnityEngine
             Collider2D[] all = AllColliders().ToArray();
             // Each collider's body and shape, worked out once per step rather than once per pair.
             Rigidbody2D[] bodies = all.Select(c => c.attachedRigidbody).ToArray();
-            Vector2[][] polygons = all.Select(c => c.IsCircle(out _, out _) ? null : c.WorldPolygon()).ToArray();
+            Vector2[][] polygons = all.Select(Shape).ToArray();
             HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Length; i++)
                 for (int j = i + 1; j < all.Length; j++)

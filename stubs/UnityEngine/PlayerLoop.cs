@@ -66,6 +66,7 @@ namespace UnityEngine
             RunInvokes();
             foreach (Action<float> t in tickers.ToArray()) t(Time.deltaTime);
             ForEachBehaviour(b => { if (b.started) Call(b, "LateUpdate"); });
+            ForEachBehaviour(b => { if (b.started) Call(b, "OnGUI"); });
             RunDestroys();
             if (pendingScene != null) DoLoadScene();
             Input.EndFrame();

@@ -49,6 +49,9 @@ namespace UnityEngine.UI
                 if (!g.activeInHierarchy || !(g.transform is RectTransform rt)) continue;
                 Graphic gr = g.components.OfType<Graphic>().FirstOrDefault(x => x.enabled && x.raycastTarget && !x.destroyed);
                 if (gr == null) continue;
+                // A graphic of zero size (scaled to 0 on an axis, say) covers no point.
+                Vector3 scale = rt.lossyScale;
+                if (scale.x * rt.rect.width == 0 || scale.y * rt.rect.height == 0) continue;
                 Vector3 local = rt.InverseTransformPoint(screen);
                 if (rt.rect.Contains(local)) best = g;
             }

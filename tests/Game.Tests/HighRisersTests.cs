@@ -2,6 +2,7 @@ using System.Linq;
 using System.Reflection;
 using DragonBones;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -99,6 +100,7 @@ public class HighRisersTests
 
         GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
         canvas.AddComponent<Canvas>();
+        new GameObject("EventSystem").AddComponent<EventSystem>();
         s.levelUI = Host.UI<Image>("LevelUI", canvas.transform).gameObject;
         s.levels = Enumerable.Range(0, 3).Select(i => Host.Button("Level" + i, s.levelUI.transform)).ToArray();
         s.high = Host.UI<Text>("HighText", canvas.transform);
@@ -108,6 +110,7 @@ public class HighRisersTests
 
         HighRisersPause pause = Host.UI<Image>("Pause", canvas.transform).gameObject.AddComponent<HighRisersPause>();
         s.pauseBtn = Host.Button("PauseButton", canvas.transform);
+        s.pauseBtn.transform.position = new Vector3(1800, 1000);
         s.pauseContinue = Host.Button("PauseContinue", pause.transform);
         s.pauseReturn = Host.Button("PauseReturn", pause.transform);
         s.pauseDB = Host.Armature(Off(Host.Obj("PauseDB")));
@@ -257,6 +260,14 @@ public class HighRisersTests
         Assert.Equal("28m", s.high.text);
         Assert.True(bg.GetChild(0).position.y > 4.5f + 1);
         Assert.True(bg.GetChild(bg.childCount - 1).position.y > Y + 10);
+
+        // A press on the pause button pauses and does not climb.
+        PlayerLoop.SetMouse(s.pauseBtn.transform.position, true);
+        Host.Frame();
+        PlayerLoop.SetMouse(s.pauseBtn.transform.position, false);
+        Host.Run(0.6f);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(Ground + 28.5f, Y, 3);
     }
 
     [Fact]

@@ -173,7 +173,7 @@ public class ShellTests
 
         Button fan = Button("More", canvas, 100, 900);
         UIMoreMgr fanMgr = fan.gameObject.AddComponent<UIMoreMgr>();
-        Set(fanMgr, "_Items", Enumerable.Range(0, 3).Select(i => (Transform)Host.UI<Image>("Fan" + i, fan.transform).transform).ToArray());
+        Set(fanMgr, "_Items", Enumerable.Range(0, 3).Select(i => (Transform)Host.Button("Fan" + i, fan.transform).transform).ToArray());
         Set(fanMgr, "_trans", Enumerable.Range(0, 3).Select(i => (Transform)Rect("FanPos" + i, fan.transform, 0, -150 * (i + 1))).ToArray());
         Set(fanMgr, "_goMiniGame", Rect("MiniGamePromo", canvas, 300, 900).gameObject);
 
@@ -403,7 +403,7 @@ public class ShellTests
         Transform F(string name) => Part<Transform>(canvas, name);
         RectTransform promo = (RectTransform)F("MiniGamePromo");
         Assert.Equal(Vector3.zero, F("Fan2").localScale);
-        Click(canvas, "More");
+        Tap(F("More")); // the folded items, at scale 0 over it, do not take the tap
         Host.Run(0.6f);
         for (int i = 0; i < 3; i++) Assert.True(F("Fan" + i).localPosition == F("FanPos" + i).localPosition && F("Fan" + i).localScale == Vector3.one);
         Assert.Equal(-460f, promo.anchoredPosition.x, 2);

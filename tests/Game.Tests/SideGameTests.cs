@@ -461,7 +461,7 @@ public class SideGameTests
         level.AddComponent<Canvas>();
         GameObject target = Block(level, "Target", -2, 0, 2, 1, MoveDirection.leftRight);
         Host.Box(Host.Child(target, "Main", -2, 0), 2, 1).tag = "mainTarget";
-        Block(level, "Block", 1, 2, 1, 2, MoveDirection.UpDown);
+        Block(level, "Block", 1, 1, 1, 2, MoveDirection.UpDown);
         return level;
     }
 
@@ -496,14 +496,18 @@ public class SideGameTests
         Assert.True(LightPos.Instance.spriteRenderer.enabled);
         Assert.True(HuarongdaoTips.Instance.textTips.enabled);
 
-        Transform block = GameObject.Find("Block").transform;
-        Host.Drag(new Vector3(1, 2), new Vector3(1.3f, 3), 20);
-        Host.Frames(3);
-        Assert.Equal(1, block.position.x);
-        Assert.Equal(3, block.position.y, 1);
-
+        // The block in its row stops the target at its edge.
         Transform target = GameObject.Find("Target").transform;
         Host.Drag(new Vector3(-2, 0), new Vector3(3, 0), 30);
+        Assert.Equal(-0.5f, target.position.x, 2);
+
+        Transform block = GameObject.Find("Block").transform;
+        Host.Drag(new Vector3(1, 1), new Vector3(1.3f, 2), 20);
+        Host.Frames(3);
+        Assert.Equal(1, block.position.x);
+        Assert.Equal(2, block.position.y, 1);
+
+        Host.Drag(new Vector3(-0.5f, 0), new Vector3(3, 0), 30);
         Assert.Equal("true", PlayerPrefs.GetString("runHuarongdao"));
         Assert.False(HuarongdaoTips.Instance.textTips.enabled);
         float x = target.position.x;
@@ -515,6 +519,8 @@ public class SideGameTests
         Assert.True(Host.RunUntil(() => SmallGameUI.Instance.success.activeSelf, 1.2f));
         Assert.Equal(3, PlayerPrefs.GetInt("huarongdaoLevel"));
         Assert.Equal(1, PlayerPrefs.GetInt("playHuarongdaoTimes"));
+        // The 60 s clock stops with the win.
+        Host.Run(60);
         Assert.False(SmallGameUI.Instance.fail.activeSelf);
     }
 
