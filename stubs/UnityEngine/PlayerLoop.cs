@@ -86,6 +86,12 @@ namespace UnityEngine
         /// <summary>The key counts as pressed on the next frame.</summary>
         public static void PressKey(KeyCode key) => Input.PressKey(key);
 
+        /// <summary>The app goes to the background (true) or comes back (false): every object gets OnApplicationPause.</summary>
+        public static void Pause(bool paused)
+        {
+            foreach (GameObject g in SceneObjects()) g.SendMessage("OnApplicationPause", paused);
+        }
+
         /// <summary>Takes an object (and its children) out of the scene so that it can serve as a prefab.
         /// Components added to it afterwards do not wake.</summary>
         public static GameObject MakePrefab(GameObject go)

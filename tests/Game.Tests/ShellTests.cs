@@ -561,4 +561,109 @@ public class ShellTests
         Click(exit, "Exit");
         Assert.True(Application.hasQuit);
     }
+
+    [Fact]
+    public void Language_EnglishAndChineseReloadTheScene_ShowTheirItems_EnglishMutesVoices()
+    {
+        Host.Reset();
+        Voice();
+        LanguageLocalization.SetLanguage("Chinese");
+        Sprite cnLogo = new Sprite(), engLogo = new Sprite();
+        PlayerLoop.AddResource("LanguageLocalization/Sprites/CNSprite/UI/Logo", cnLogo);
+        PlayerLoop.AddResource("LanguageLocalization/Sprites/ENGSprite/UI/Logo", engLogo);
+        Host.OnLoad(Entry, () =>
+        {
+            Transform canvas = Host.UI<Canvas>("Language").transform;
+            UI_LanguageMgr ui = canvas.gameObject.AddComponent<UI_LanguageMgr>();
+            Set(ui, "_imgs", new[] { Host.UI<Image>("Logo", canvas) });
+            foreach ((string name, float x, Action set) in new (string, float, Action)[] { ("CN", 0, ui.SetChinese), ("ENG", 200, ui.SetEnglish) })
+            {
+                Toggle t = Host.UI<Toggle>(name, canvas);
+                t.gameObject.AddComponent<Image>();
+                t.transform.localPosition = new Vector3(x, 500, 0);
+                t.isOn = false;
+                t.onValueChanged.AddListener(v => set());
+                Set(ui, "_tog" + name, t);
+            }
+            EntranceItemLangMgr items = Host.Obj("LangItems").AddComponent<EntranceItemLangMgr>();
+            items.CNItems = new[] { Host.Obj("CNTitle") };
+            items.ENGItems = new[] { Host.Obj("ENGTitle") };
+        });
+        SceneManager.LoadScene(Entry);
+        Host.Frames(2);
+        AudioSource voice = VoiceManager.Instance.GetComponent<AudioSource>();
+        UI_LanguageMgr mgr = Object.FindObjectOfType<UI_LanguageMgr>();
+        Assert.True(Part<Toggle>(mgr, "CN").isOn && !voice.mute && GameObject.Find("ENGTitle") == null);
+        Assert.Same(cnLogo, Part<Image>(mgr, "Logo").sprite);
+
+        Tap(Part<Toggle>(mgr, "ENG"));
+        Host.Frame();
+        mgr = Object.FindObjectOfType<UI_LanguageMgr>();
+        Assert.False(LanguageLocalization.IsChinese);
+        Assert.True(Part<Toggle>(mgr, "ENG").isOn && voice.mute && GameObject.Find("CNTitle") == null);
+        Assert.Same(engLogo, Part<Image>(mgr, "Logo").sprite);
+        Assert.Equal("Time", LanguageLocalization.GetLanguage("Time"));
+
+        Tap(Part<Toggle>(mgr, "CN"));
+        Host.Frame();
+        Assert.True(LanguageLocalization.IsChinese && !voice.mute && GameObject.Find("ENGTitle") == null);
+        Assert.Equal("时间", LanguageLocalization.GetLanguage("Time"));
+    }
+
+    [Fact]
+    public void Analytics_StartsOnceWithKeyAndChannel_LevelStartAndFinish_PauseResumeQuit()
+    {
+        Host.Reset();
+        GameObject end = null;
+        Host.OnLoad(Entry, () =>
+        {
+            UI_Umeng umeng = Host.Obj("Umeng").AddComponent<UI_Umeng>();
+            (umeng.umengId, umeng.channelName) = ("appkey", "channel");
+            Host.Obj("UmengLifeCycle").AddComponent<UmengAndroidLifeCycleCallBack>();
+        });
+        Host.OnLoad("DodgeGame", () =>
+        {
+            Host.Obj("StartLevel").AddComponent<UI_UmentStartLevel>().levelName = "DodgeGame";
+            end = Host.Obj("EndPanel");
+            end.AddComponent<UI_UmengEndLevel>().levelName = "DodgeGame";
+            end.SetActive(false);
+        });
+        SceneManager.LoadScene(Entry);
+        Host.Frames(2);
+        Assert.True(Host.Logged("Umeng: start appkey channel"));
+
+        SceneManager.LoadScene("DodgeGame");
+        Host.Frames(2);
+        Assert.True(Host.Logged("Umeng: start level DodgeGame") && !Host.Logged("finish level"));
+        end.SetActive(true);
+        Host.Frame();
+        Assert.True(Host.Logged("Umeng: finish level DodgeGame"));
+
+        // Both are kept; the next entry scene's copy of UI_Umeng goes and the session is not started again.
+        SceneManager.LoadScene(Entry);
+        Host.Frames(2);
+        Assert.Single(Object.FindObjectsOfType<UI_Umeng>());
+        Assert.Equal(1, Host.LogCount("Umeng: start appkey"));
+        PlayerLoop.Pause(true);
+        PlayerLoop.Pause(false);
+        Application.Quit();
+        Assert.True(Host.Logged("Umeng: pause") && Host.Logged("Umeng: resume") && Host.Logged("Umeng: kill process"));
+    }
+
+    [Fact]
+    public void Entry_EachGuiButtonLoadsItsScene_PressOutsideLoadsNothing()
+    {
+        Host.Reset();
+        Host.OnLoad("Entry", () => Host.Obj("Entry").AddComponent<Entry>());
+        foreach ((float x, float guiY, string scene) in new[] { (100f, 150f, "Entry"), (400f, 150f, "AnalyticsEntry"), (400f, 350f, "PushDemo") })
+        {
+            SceneManager.LoadScene("Entry");
+            Host.Frames(2);
+            PlayerLoop.SetMouse(new Vector3(x, Screen.height - guiY), true);
+            Host.Frame();
+            PlayerLoop.SetMouse(new Vector3(x, Screen.height - guiY), false);
+            Host.Frame();
+            Assert.Equal(scene, Host.Scene);
+        }
+    }
 }
