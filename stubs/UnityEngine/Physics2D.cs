@@ -152,33 +152,31 @@ namespace UnityEngine
             Collider2D[] own = solid.Where(c => c.attachedRigidbody == body).ToArray();
             Collider2D[] others = solid.Where(c => c.attachedRigidbody != body).ToArray();
             Vector2[][] otherShapes = others.Select(Shape).ToArray();
-            HashSet<(int, int)> overlapping = new HashSet<(int, int)>();
-            bool Blocked(Vector3 at, bool start)
+            // The pairs of (own, other) collider indexes that overlap with the body at a point.
+            HashSet<(int, int)> Overlapping(Vector3 at)
             {
                 body.transform.position = at;
-                bool blocked = false;
+                HashSet<(int, int)> pairs = new HashSet<(int, int)>();
                 for (int i = 0; i < own.Length; i++)
                 {
                     Vector2[] shape = Shape(own[i]);
                     for (int j = 0; j < others.Length; j++)
-                        if (Overlap(own[i], shape, others[j], otherShapes[j]) && !overlapping.Contains((i, j)))
-                        {
-                            if (start) overlapping.Add((i, j)); else blocked = true;
-                        }
+                        if (Overlap(own[i], shape, others[j], otherShapes[j])) pairs.Add((i, j));
                 }
-                return blocked;
+                return pairs;
             }
-            Blocked(from, true);
+            HashSet<(int, int)> atStart = Overlapping(from);
+            bool Blocked(Vector3 at) => !Overlapping(at).IsSubsetOf(atStart);
             // Steps of at most 0.05 so a thin collider is not jumped over, then halving to the contact.
             int n = Math.Max(1, (int)Math.Ceiling((to - from).magnitude / 0.05f));
             for (int i = 1; i <= n; i++)
             {
-                if (!Blocked(Vector3.Lerp(from, to, (float)i / n), false)) continue;
+                if (!Blocked(Vector3.Lerp(from, to, (float)i / n))) continue;
                 float free = (i - 1f) / n, hit = (float)i / n;
                 for (int k = 0; k < 12; k++)
                 {
                     float mid = (free + hit) / 2;
-                    if (Blocked(Vector3.Lerp(from, to, mid), false)) hit = mid; else free = mid;
+                    if (Blocked(Vector3.Lerp(from, to, mid))) hit = mid; else free = mid;
                 }
                 return Vector3.Lerp(from, to, free);
             }
