@@ -31,6 +31,7 @@ public class AIFish : MonoBehaviour
     private Vector2 fishhookDirection = Vector2.zero; //鱼钩方向
     private float curTurnTime; //刷新挣扎方向的基础时间
     private float curStruggleTime; //挣扎条的时间
+    private Sprite curStruggleSprite; //上一帧生成的挣扎条图片
     private int dt;
     private FishState fishState;
 
@@ -143,9 +144,11 @@ public class AIFish : MonoBehaviour
         this.curStruggleTime = this.curStruggleTime >= this.maxStruggleTime ? this.maxStruggleTime : this.curStruggleTime;
         float textureHeight = curTexture2D.height;
         float textureWidth = curTexture2D.width * this.curStruggleTime / this.maxStruggleTime;
-        // A new Sprite is made each frame, cropped from the left edge; with maxStruggleTime 3 and
-        // 1.5 seconds spent the bar is half the texture's width.
+        // A new Sprite is made each frame, cropped from the left edge, and the last frame's one is
+        // released; with maxStruggleTime 3 and 1.5 seconds spent the bar is half the texture's width.
         Sprite curSprite = Sprite.Create(curTexture2D, new Rect(0, 0, textureWidth, textureHeight), new Vector2(0, 0.5f));
+        Destroy(this.curStruggleSprite);
+        this.curStruggleSprite = curSprite;
         this.struggle.sprite = curSprite;
 
         //如果成功挣扎到上限，则会逃离

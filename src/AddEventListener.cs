@@ -32,8 +32,7 @@ public class AddEventListener : MonoBehaviour
                         break;
                     case "Fill3":
                     case "Fill4":
-                        // Completion of Fill3 or Fill4 stops Manager.Update from replaying them
-                        // every frame.
+                        // Completion of Fill3 or Fill4 marks the cucumber animation as done.
                         Manager.Instance().nowShouldPlayAnim = false;
                         break;
                 }

@@ -82,10 +82,10 @@ public class Arrow : Singleton<Arrow>
     private void UpdateHover()
     {
         // The bounds are checked before stepping, so the angle may pass -180 or 0 by one frame's
-        // step before it turns back.
+        // step; past -180 it turns up and past 0 down, so it never flips back outward.
         if (this.curAngle <= -180 || this.curAngle >= 0)
         {
-            this.dt *= -1;
+            this.dt = this.curAngle <= -180 ? Mathf.Abs(this.dt) : -Mathf.Abs(this.dt);
         }
         this.curAngle += this.dt * this.rotateSpeed * Time.deltaTime;
 

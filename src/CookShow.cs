@@ -114,9 +114,14 @@ public class CookShow : Singleton<CookShow>
                 //生成材料
                 if (cookPhase.prefObj == null)
                 {
-                    // A phase with no prefab is skipped and time keeps running. If it is the last
-                    // entry, the next frame indexes past the array.
+                    // A phase with no prefab is skipped and time keeps running; after the last entry
+                    // the index is held there, as after an ingredient.
                     curPhaseIndex ++;
+                    if (curPhaseIndex >= cookPhaseData.Length)
+                    {
+                        curPhaseIndex--;
+                        IsTheLastCookItem = true;
+                    }
                 }
                 else
                 {
@@ -131,6 +136,8 @@ public class CookShow : Singleton<CookShow>
         float width = texture2D.width * (curCookTime / totalCookTime);
 
         Sprite sprite = Sprite.Create(texture2D, new Rect(0, 0, width, height), new Vector2(0f, 0.5f));
+        // The replaced bar was made by Start or the last frame, so it is released here.
+        Destroy(spriteRenderer.sprite);
         spriteRenderer.sprite = sprite;
 
         

@@ -34,17 +34,17 @@ public class CountTimer : Singleton<CountTimer>
     // Update is called once per frame
     private void Update()
     {
-        // Removing from the list while looping over it breaks the foreach, so the loop returns
-        // right after a removal; any other expired timers fire on later frames.
-        foreach (var item in this.listTimers)
+        // The loop walks a copy of the list, so an expired timer can be removed while every other
+        // timer still counts down this frame.
+        foreach (var item in this.listTimers.ToArray())
         {
             item.curTime -= Time.deltaTime;
 
             //倒数结束后进入回调
             if (item.curTime <= 0)
             {
-                // The callback runs before the timer is removed or reset, so it must not add or
-                // remove timers in this same list.
+                // The callback runs before the timer is removed or reset; it may add or remove
+                // timers, since the loop walks a copy.
                 item.callBack.Invoke();
 
                 //需要重复的就进行重复
@@ -56,7 +56,7 @@ public class CountTimer : Singleton<CountTimer>
                 else
                 {
                     this.RemoveTimer(item);
-                    return;
+                    continue;
                 }
             }
         }

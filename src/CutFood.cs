@@ -542,8 +542,8 @@ public class CutFood : MonoBehaviour
         
     }
     /// <summary>
-    /// Re-takes the finger offset so the tool does not jump, and drops back to wait when the ray
-    /// misses objTouch.
+    /// Re-takes the finger offset so the tool does not jump, and drops back to wait (cutOverWait
+    /// after the cut is done) when the ray misses objTouch.
     /// </summary>
     public void IsOutControlArea()
     {
@@ -557,13 +557,13 @@ public class CutFood : MonoBehaviour
             if (hit.collider.gameObject != objTouch)
             {
                 lastCutPos = Vector2.zero;
-                cutState = CutState.wait;
+                cutState = (cutState == CutState.cutOver) ? CutState.cutOverWait : CutState.wait;
             }
         }
         else
         {
             lastCutPos = Vector2.zero;
-            cutState = CutState.wait;
+            cutState = (cutState == CutState.cutOver) ? CutState.cutOverWait : CutState.wait;
         }
     }
 

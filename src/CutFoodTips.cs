@@ -39,9 +39,9 @@ public class CutFoodTips : MonoBehaviour
     {
         textTips.enabled = false;
         objTips.SetActive(false);
-        // Closing always sets firstRun to true and writes the key, so every later launch takes the
+        // Closing ends the first run and writes the key, so every later launch takes the
         // not-first-run branch.
-        firstRun = true;
+        firstRun = false;
         PlayerPrefs.SetString("runCutFood", "true");
     }
 

@@ -50,7 +50,9 @@ public class DodgeGameLevel : MonoBehaviour
     }
     private void OnDes(string type, EventObject eventObject)
     {
-        // Every enemy's complete event runs this, so SetnextUI may be scheduled more than once.
+        // Every enemy's complete event runs this; each replaces the one scheduled before, so
+        // SetnextUI runs once.
+        this.CancelInvoke("SetnextUI");
         this.Invoke("SetnextUI", 1);
 
         Destroy(_enemys);

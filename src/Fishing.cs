@@ -95,9 +95,9 @@ public class Fishing : Singleton<Fishing>
         }
 
         waitTime += Time.fixedDeltaTime;
-        // One more point is revealed every maxWaitTime seconds; subtracting keeps the leftover
-        // time instead of dropping it.
-        if(waitTime >= maxWaitTime) 
+        // One more point is revealed every maxWaitTime seconds, several in one step when the
+        // interval is shorter than the step; subtracting keeps the leftover time.
+        while(waitTime >= maxWaitTime && curIndex <= points.Length) 
         {
             waitTime -= maxWaitTime;
             curIndex++;

@@ -106,7 +106,7 @@ public class HighRisersBG : MonoBehaviour
                     GameObject child = new GameObject("decorates");
                     SpriteRenderer shit = child.AddComponent<SpriteRenderer>();
                     // Only about 1 in 3 walls get a decoration.
-                    shit.sprite = Instantiate(_decorates[Random.Range(0, _decorates.Length)]);
+                    shit.sprite = _decorates[Random.Range(0, _decorates.Length)];
                     shit.sortingOrder = 11;
                     child.transform.parent = wall.transform;
                     child.transform.localPosition = new Vector3(Random.Range(-3.5f, 3.5f), 0);

@@ -17,8 +17,6 @@ public class HuarongdaoTips : Singleton<HuarongdaoTips>
         if (PlayerPrefs.HasKey("runHuarongdao"))
         {
             Debug.Log("并不是第一次运行，关闭提示脚本");
-            // Whenever the key exists, CloseTips then sets firstRun to true, overriding this
-            // value.
             firstRun = (PlayerPrefs.GetString("runHuarongdao") == "true"?false:true);
             CloseTips();
         }
@@ -48,7 +46,7 @@ public class HuarongdaoTips : Singleton<HuarongdaoTips>
         TipsFinger.Instance.Close();
         TipsDirection.Instance.Close();
         textTips.enabled = false;
-        firstRun = true;
+        firstRun = false;
         // Once it is written, later starts skip the tutorial.
         PlayerPrefs.SetString("runHuarongdao", "true");
     }

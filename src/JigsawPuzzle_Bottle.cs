@@ -89,9 +89,7 @@ public class JigsawPuzzle_Bottle : MonoBehaviour
         {
             for (int i = 0; i < needNumOnce; i++)
             {
-                // The lower bound is 1, so prefab index 0 is never picked and the array needs at
-                // least two entries.
-                int index = Random.Range(1, needObjPrefabs.Length);
+                int index = Random.Range(0, needObjPrefabs.Length);
 
                 GameObject item = Instantiate(needObjPrefabs[index]);
 

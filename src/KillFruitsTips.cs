@@ -15,8 +15,6 @@ public class KillFruitsTips : Singleton<KillFruitsTips>
         if (PlayerPrefs.HasKey("runKillFruits"))
         {
             Debug.Log("并不是第一次运行，关闭提示脚本");
-            // After this line CloseTips sets firstRun back to true, so the value set here is
-            // always overwritten.
             firstRun = (PlayerPrefs.GetString("runKillFruits") == "true" ? false : true);
             CloseTips();
         }
@@ -43,7 +41,7 @@ public class KillFruitsTips : Singleton<KillFruitsTips>
         Singleton<LightPos>.Instance.Close();
         Singleton<TipsFinger>.Instance.Close();
         textTips.enabled = false;
-        firstRun = true;
+        firstRun = false;
         PlayerPrefs.SetString("runKillFruits", "true");
     }
 }

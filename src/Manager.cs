@@ -51,11 +51,12 @@ public class Manager : MonoBehaviour
     {
         if (nowShouldPlayAnim == true)
         {
-            // Fill3/Fill4 are replayed every frame while nowShouldPlayAnim is true, until the
-            // COMPLETE handlers clear it.
+            // Fill3/Fill4 are played once each: Fill3 clears nowShouldPlayAnim, Fill4 resets the
+            // counter.
             if (doCucumberNum == 1)
             {
                 sushi[sushiIndex].GetComponent<UnityArmatureComponent>().animation.Play("Fill3", 1);
+                nowShouldPlayAnim = false;
 
             }
         }

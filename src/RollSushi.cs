@@ -24,6 +24,8 @@ public class RollSushi : MonoBehaviour
     GameObject objSet;
     GameObject objBambooHandle;
     Vector2 originPos = Vector2.zero;
+    // The cropped sprite made by the last frame, released when the next one replaces it.
+    Sprite croppedSprite;
 
     // Start is called before the first frame update
     void Start()
@@ -106,9 +108,11 @@ public class RollSushi : MonoBehaviour
             }
             else
             {
-                // The rect keeps the lowest fixHeight rows of the texture. Pivot (0.5, 1) holds
+                // The rect keeps the top fixHeight rows of the texture. Pivot (0.5, 1) holds
                 // the top edge in place while the height shrinks.
-                Sprite changed = Sprite.Create(tex, new Rect(0, 0, texWidth, fixHeight), new Vector2(0.5f, 1));
+                Sprite changed = Sprite.Create(tex, new Rect(0, texHeight - fixHeight, texWidth, fixHeight), new Vector2(0.5f, 1));
+                Destroy(croppedSprite);
+                croppedSprite = changed;
                 GetComponent<SpriteRenderer>().sprite = changed;
             }
         }

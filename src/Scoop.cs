@@ -256,7 +256,7 @@ public class Scoop : MonoBehaviour
                 {
                     case "FillUrchin":
                     case "UnfillUrchin":
-                    case "FillCavia":
+                    case "FillCaviar":
                     case "UnfillCaviar":
                         Manager.Instance().toDest++;
                         scoopState = ScoopState.moveToDefaultPos;

@@ -35,8 +35,7 @@ public class StabFoodTips : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Since CloseTips sets firstRun to true, any press closes the tips again on every later
-        // frame.
+        // Once CloseTips has ended the first run, presses no longer close the tips.
         if (!firstRun)
         {
             return;
@@ -55,7 +54,7 @@ public class StabFoodTips : MonoBehaviour
         Singleton<LightPos>.Instance.Close();
         Singleton<TipsFinger>.Instance.Close();
         textTips.enabled = false;
-        firstRun = true;
+        firstRun = false;
         PlayerPrefs.SetString("runRoast", "true");
     }
 }

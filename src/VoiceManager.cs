@@ -159,6 +159,12 @@ public class VoiceManager : MonoBehaviour
             // Waits the clip's length, then advances the index and plays the next name.
             StartCoroutine(DelayCallBack1(_voiceSource.clip.length, voiceNames));
         }
+        // A name with no clip is skipped, so the sequence goes on to its end.
+        else
+        {
+            _index++;
+            PlayVoices(voiceNames);
+        }
     }
 
 

@@ -189,6 +189,8 @@ public class WatchVideoContinue : MonoBehaviour
                 GameObject _highrisersCanvas = GameObject.Find("Canvas");
                 _highrisersCanvas.GetComponent<HighRisersUI>().SetReturnUI();
             }
+            MessageCenter.DispatchMessage("PillWatchVideoExit", null);
+            MessageCenter.DispatchMessage("MiniCarExit", null);
         });
         _showloadfailbtn.onClick.AddListener(()=>
         {
@@ -205,6 +207,8 @@ public class WatchVideoContinue : MonoBehaviour
                 GameObject _highrisersCanvas = GameObject.Find("Canvas");
                 _highrisersCanvas.GetComponent<HighRisersUI>().SetReturnUI();
             }
+            MessageCenter.DispatchMessage("PillWatchVideoExit", null);
+            MessageCenter.DispatchMessage("MiniCarExit", null);
         });
 
     }

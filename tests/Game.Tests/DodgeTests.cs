@@ -448,24 +448,45 @@ public class DodgeTests
     public void Continue_NoOrFailedVideo_ShowsRetryPanel()
     {
         Host.Reset();
+        int exits = 0;
+        MessageCenter.MsgHandler exit = e => exits++;
+        MessageCenter.AddMsgListener("PillWatchVideoExit", exit);
+        MessageCenter.AddMsgListener("MiniCarExit", exit);
         Load(ball: -3, continueOffer: true);
         StartLevel(0);
         Assert.True(Host.RunUntil(() => continueUI.activeSelf, 8));
         noBtn.onClick.Invoke();
         Assert.False(continueUI.activeSelf);
         Assert.True(againUI.activeSelf);
+        Assert.Equal(2, exits);
 
-        DodgeGameUI first = ui;
-        againBtn.onClick.Invoke();
-        Assert.True(Host.RunUntil(() => first == null, 3));
-        Host.Frame();
-        StartLevel(0);
-        Assert.True(Host.RunUntil(() => continueUI.activeSelf, 8));
+        // Retry reloads the scene; the player is hit again and the offer comes back.
+        void Retry()
+        {
+            DodgeGameUI before = ui;
+            againBtn.onClick.Invoke();
+            Assert.True(Host.RunUntil(() => before == null, 3));
+            Host.Frame();
+            StartLevel(0);
+            Assert.True(Host.RunUntil(() => continueUI.activeSelf, 8));
+        }
+        Retry();
         yesBtn.onClick.Invoke();
         video.FailVideoBasketBall();
         Assert.False(continueUI.activeSelf);
         Assert.True(againUI.activeSelf);
         Assert.Equal(2, Host.LogCount("UI_ShowAd: would load and show"));
+        Assert.Equal(4, exits);
+
+        // The video fails to load: the Android side shows the load-fail panel and its button is pressed.
+        Retry();
+        yesBtn.onClick.Invoke();
+        video.ShowLoadFail();
+        ((Button)Host.Get(video, "_showloadfailbtn")).onClick.Invoke();
+        Assert.True(againUI.activeSelf);
+        Assert.Equal(6, exits);
+        MessageCenter.RemoveMsgListener("PillWatchVideoExit", exit);
+        MessageCenter.RemoveMsgListener("MiniCarExit", exit);
     }
 
     [Fact]

@@ -145,6 +145,17 @@ public class KitchenTests
         AssertGameFinished("拉面");
     }
 
+    [Fact]
+    public void Cook_LastPhaseWithoutIngredient_TimeRunsOnToTheEnd()
+    {
+        Host.Reset();
+        Host.Load("煮面", BuildCook);
+        CookShow.Instance.cookPhaseData[0].prefObj = null;
+        CookShow.Instance.objBtnOpen.GetComponent<Button>().onClick.Invoke();
+        Until(() => Host.Logged("烹调结束"), 6);
+        AssertGameFinished("拉面");
+    }
+
     // ---- 2. cut ----
 
     static CutPhaseData Phase(GameObject root, CutType type, CutDirection dir, float x, float y, string anim)
@@ -234,8 +245,15 @@ public class KitchenTests
         Vector3 slicer = cucumber.cutPhaseData[0].objWith.transform.position;
         Host.Press(slicer);
         Host.DragTo(slicer + Vector3.right * 2.5f, 25);
+        // Cut done: the finger slips back off the slicer and presses it again while the cut-over
+        // plays; that drag counts for nothing.
+        Host.DragTo(slicer + Vector3.right, 1);
+        Host.Release();
+        Host.Press(slicer + Vector3.right * 2.5f);
+        Host.DragTo(slicer + Vector3.right * 5, 10);
         Host.Release();
         Until(() => Host.LogCount("完成") == 3, 2);
+        Assert.Equal(3, Host.LogCount("切完"));
 
         Assert.False(tips.objTips.activeSelf);
         Assert.Equal("true", PlayerPrefs.GetString("runCutFood"));

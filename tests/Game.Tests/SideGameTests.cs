@@ -183,6 +183,13 @@ public class SideGameTests
         Assert.True(fish == null);
         Assert.False(Host.Logged("获得"));
         Assert.Equal(100, DataManager.Instance.GetFishData("金枪鱼").number);
+
+        // A short cast flies for its own short time, not one fixed step per line point.
+        Host.Press(0, 0);
+        Host.Run(0.1f);
+        Host.Release();
+        Assert.True(Fishing.Instance.IsShoot());
+        Assert.True(Host.RunUntil(() => !Fishing.Instance.IsShoot(), 0.3f));
     }
 
     // ---- kill fruits ----

@@ -42,7 +42,7 @@ public class SushiPhaseTests
 
     // ---- 1. gunkan ----
 
-    static Manager BuildGunkan()
+    static Manager BuildGunkan(string fill = "FillUrchin", string unfill = "UnfillUrchin")
     {
         Common("海胆军舰寿司", "军舰寿司");
         Area("Dest", "目的地", -2, 1, 2, 2);
@@ -53,7 +53,7 @@ public class SushiPhaseTests
         Host.Body(scoop);
         GameObject touch = Host.Child(scoop, "Touch");
         Host.Box(touch, 1, 1, true);
-        Add<Scoop>(scoop, s => { s.objTouch = touch; s.animation1 = "FillUrchin"; s.animation2 = "UnfillUrchin"; });
+        Add<Scoop>(scoop, s => { s.objTouch = touch; s.animation1 = fill; s.animation2 = unfill; });
 
         GameObject cucumber = Host.Prefab("Cucumber");
         cucumber.AddComponent<SpriteRenderer>();
@@ -104,6 +104,7 @@ public class SushiPhaseTests
             Assert.Equal(2, pieces.Length);
             Host.Drag(pieces[0].transform.position, dest2);
             Assert.Equal("Fill3", sushi.animation.lastAnimationName);
+            if (n == 0) { Host.Run(1.1f); Assert.False(m.nowShouldPlayAnim); }
             Host.Drag(pieces[1].transform.position, dest2);
             Assert.Equal("Fill4", sushi.animation.lastAnimationName);
             Assert.True(m.isFinishSuShi);
@@ -114,6 +115,17 @@ public class SushiPhaseTests
         Assert.True(Host.Logged("全部完成"));
         Assert.True(SavedMakeTime() > 0);
         Assert.True(Finished());
+    }
+
+    [Fact]
+    public void Gunkan_CaviarSpoon_PourIntoFirstAreaMovesOnToTheSecond()
+    {
+        Host.Reset();
+        Manager m = null;
+        Host.Load("军舰寿司", () => m = BuildGunkan("FillCaviar", "UnfillCaviar"));
+        Host.Drag(new Vector3(2, 0), new Vector3(-2, 1));
+        Host.Run(1.1f);
+        Assert.Equal(2, m.toDest);
     }
 
     // ---- 2. nigiri ----
