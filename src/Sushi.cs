@@ -104,7 +104,7 @@ public class Sushi : MonoBehaviour
 		{
 			if (pinchCount >= animationsName.Length)
 			{
-				Singleton<SushiManager>.Instance.NextPhase();
+				Singleton<NigiriSushiManager>.Instance.NextPhase();
 				Singleton<SushiController>.Instance.PinchOver();
 			}
 			else

@@ -59,7 +59,7 @@ public class SushiGroup : MonoBehaviour
             // Passing true keeps the world position and scale the group has when it is put under
             // the bowl.
             transform.SetParent(objDest.transform,true);
-            Singleton<SushiManager>.Instance.ShowPhase();
+            Singleton<NigiriSushiManager>.Instance.ShowPhase();
             sushiGroupState = SushiGroupState.moveOver;
         }
     }

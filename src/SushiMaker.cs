@@ -41,7 +41,7 @@ public class SushiMaker : MonoBehaviour
  
                     GameObject curSushi = Instantiate(prefSushi);
 
-                    curSushi.transform.SetParent(Singleton<SushiManager>.Instance.GetCurSushiGroup().transform,false);
+                    curSushi.transform.SetParent(Singleton<NigiriSushiManager>.Instance.GetCurSushiGroup().transform,false);
 
                     // The world position is set after parenting, so the piece starts on the
                     // ingredient before it moves toward the group's origin.
@@ -51,10 +51,10 @@ public class SushiMaker : MonoBehaviour
                     Singleton<TipsFinger>.Instance.Close();
 
                     // Each later phase's piece is drawn above the earlier ones in the same group.
-                    curSushi.GetComponent<Sushi>().boneSushi.sortingOrder += Singleton<SushiManager>.Instance.GetCurPhase();
+                    curSushi.GetComponent<Sushi>().boneSushi.sortingOrder += Singleton<NigiriSushiManager>.Instance.GetCurPhase();
 
                     Singleton<SushiCamera>.Instance.SmallerAndBack();
-                    Singleton<SushiManager>.Instance.ClosePhaseObj();
+                    Singleton<NigiriSushiManager>.Instance.ClosePhaseObj();
 
                     if (isDestory)
                     {

@@ -139,7 +139,7 @@ public class SushiPhaseTests
     }
 
     /// <summary>Rice then topping, twice (the same two phase objects), two pieces to a group, two bowls.</summary>
-    static SushiManager BuildNigiri(string dish)
+    static NigiriSushiManager BuildNigiri(string dish)
     {
         Common(dish, "握寿司", 5.4f);
         Camera.main.gameObject.AddComponent<SushiCamera>().bigSmallTimes = 1;
@@ -169,7 +169,7 @@ public class SushiPhaseTests
         GameObject[] bowls = { Host.Obj("Bowl0", -6, 3, containers.transform), Host.Obj("Bowl1", 6, 3, containers.transform) };
         Add<SushiContainers>(containers, c => c.objContainers = bowls);
 
-        return Add<SushiManager>(new GameObject("SushiManager"), m =>
+        return Add<NigiriSushiManager>(new GameObject("SushiManager"), m =>
         {
             m.objPhases = new[] { rice, topping, rice, topping };
             m.eachPhaseCount = 2;
@@ -183,7 +183,7 @@ public class SushiPhaseTests
     public void Nigiri_RiceAndToppingPinchedTwice_GroupsFlyIntoBowlsAndFinish()
     {
         Host.Reset();
-        SushiManager m = null;
+        NigiriSushiManager m = null;
         Host.Load("握寿司", () => m = BuildNigiri("鱿鱼寿司"));
         Assert.True(m.objSquid.activeSelf);
         Assert.False(m.objShrimp.activeSelf || m.objTunas.activeSelf);

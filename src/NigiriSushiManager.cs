@@ -5,7 +5,7 @@ using UnityEngine;
 /// Runs the sushi phases in order. Every eachPhaseCount phases, the current group is sent to the
 /// next bowl and a new group is started.
 /// </summary>
-public class SushiManager : Singleton<SushiManager>
+public class NigiriSushiManager : Singleton<NigiriSushiManager>
 {
     //每个环节的下标
     public GameObject[] objPhases;
