@@ -55,9 +55,9 @@ public class ResturantDish : MonoBehaviour
         Singleton<DataManager>.Instance.UpdateDishData(dishData);
 
         List<FishData> noEnoughList = new List<FishData>();
-        foreach (var fileStr in dishData.listFishes)
+        foreach (var fishName in dishData.listFishes)
         {
-            var fishData = Singleton<DataManager>.Instance.GetFishData(fileStr);
+            var fishData = Singleton<DataManager>.Instance.GetFishData(fishName);
 
             Debug.Log(fishData.name + " " + fishData.number);
 
@@ -65,7 +65,7 @@ public class ResturantDish : MonoBehaviour
             if (fishData.number <= 0)
             {
                 noEnoughList.Add(fishData);
-                Debug.Log("缺" + fileStr);
+                Debug.Log("缺" + fishName);
             }
         }
 
@@ -101,9 +101,9 @@ public class ResturantDish : MonoBehaviour
 
             // Each listFishes entry gets RequireFish with -1, so a fish listed twice gets two
             // calls.
-            foreach (var fileStr in dishData.listFishes)
+            foreach (var fishName in dishData.listFishes)
             {
-                Singleton<DataManager>.Instance.RequireFish(fileStr, -1);
+                Singleton<DataManager>.Instance.RequireFish(fishName, -1);
             }
 
             // The saved selected dish picks noodle or sushi eating, not this component's dishName.
@@ -130,9 +130,9 @@ public class ResturantDish : MonoBehaviour
 
 
             List<FishData> noEnoughList = new List<FishData>();
-            foreach (var fileStr in dishData.listFishes)
+            foreach (var fishName in dishData.listFishes)
             {
-                var fishData = Singleton<DataManager>.Instance.GetFishData(fileStr);
+                var fishData = Singleton<DataManager>.Instance.GetFishData(fishName);
 
                 Debug.Log(fishData.name + " " + fishData.number);
 
@@ -140,7 +140,7 @@ public class ResturantDish : MonoBehaviour
                 if (fishData.number <= 0)
                 {
                     noEnoughList.Add(fishData);
-                    Debug.Log("缺" + fileStr);
+                    Debug.Log("缺" + fishName);
                 }
             }
 

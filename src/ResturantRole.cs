@@ -50,11 +50,11 @@ public class ResturantRole : Singleton<ResturantRole>
             ResturantCamera.Instance.transform.position = camPos;
             Debug.Log("全部阶段完成");
             UI_ShowAd.Instance.LoadNShow(false);
-            Dish play = DataManager.Instance.GetDishData(gameData.selectDishName);
+            Dish dish = DataManager.Instance.GetDishData(gameData.selectDishName);
             // Takes one of each fish used by the chosen dish (amount -1).
-            foreach (string str in play.listFishes)
+            foreach (string fishName in dish.listFishes)
             {
-                DataManager.Instance.RequireFish(str, -1);
+                DataManager.Instance.RequireFish(fishName, -1);
             }
             // Ramen has its own single eating animation; other dishes move the food from
             // SushiContainers to the guest and eat it piece by piece.
@@ -142,17 +142,17 @@ public class ResturantRole : Singleton<ResturantRole>
     /// </summary>
     private void UpdateWalk()
     {
-        Vector2 v1 = transform.position;
-        Vector2 v2 = objSeat.transform.position;
-        Vector2 Pos = Vector2.MoveTowards(v1, v2, moveSpeed * Time.deltaTime);
+        Vector2 selfPos = transform.position;
+        Vector2 seatPos = objSeat.transform.position;
+        Vector2 Pos = Vector2.MoveTowards(selfPos, seatPos, moveSpeed * Time.deltaTime);
         transform.position = Pos;
         // Checks the position from before this frame's move, so the snap to the seat happens one
         // frame after arrival.
-        if ((v1 - v2).magnitude <= 0.01)
+        if ((selfPos - seatPos).magnitude <= 0.01)
         {
             // On arrival y is fixed at 0.28 for the seated pose, whatever the seat's own y is.
-            v2.y = 0.28f;
-            transform.position = v2;
+            seatPos.y = 0.28f;
+            transform.position = seatPos;
             objTipSitDown.SetActive(false);
             objTipDish.SetActive(true);
             roleBone.gameObject.SetActive(false);

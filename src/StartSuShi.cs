@@ -72,13 +72,13 @@ public class StartSuShi : MonoBehaviour
         lastIndex = custumerIndex;
 
         GameObject newCoustumer = Instantiate(animationOfCustumers[custumerIndex]) as GameObject;
-        GameObject customer_temp = newCoustumer.GetComponent<CustumerAnimation>().animation.gameObject;
-        int temp = Random.Range(0, 2);
-        if (temp == 0)
+        GameObject objAnimation = newCoustumer.GetComponent<CustumerAnimation>().animation.gameObject;
+        int facing = Random.Range(0, 2);
+        if (facing == 0)
         {
             newCoustumer.transform.localScale = new Vector3(1, 1, 1);
         }
-        if (temp == 1)
+        if (facing == 1)
         {
             newCoustumer.transform.localScale = new Vector3(-1, 1, 1);
         }
@@ -89,8 +89,8 @@ public class StartSuShi : MonoBehaviour
         {
             newCoustumer.transform.SetParent(rightBornPos, false);
             newCoustumer.transform.position = rightBornPos.position;
-            customer_temp.GetComponent<UnityArmatureComponent>().sortingOrder = layer + 1;
-            layer = customer_temp.GetComponent<UnityArmatureComponent>().sortingOrder;
+            objAnimation.GetComponent<UnityArmatureComponent>().sortingOrder = layer + 1;
+            layer = objAnimation.GetComponent<UnityArmatureComponent>().sortingOrder;
         }
         else
         {
