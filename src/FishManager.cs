@@ -98,15 +98,15 @@ public class FishManager : Singleton<FishManager>
         }
         // Splits the time into MM:SS digits; 75.4 seconds gives minutes 01 and seconds 15, shown
         // as "01:15".
-        int rest = (int)this.curTime / 60;
-        int d1 = rest / 10;
+        int min = (int)this.curTime / 60;
+        int minT = min / 10;
 
-        int s = (int)this.curTime - rest * 60;
-        int d3 = s / 10;
-        rest -= d1 * 10;
-        s -= d3 * 10;
+        int sec = (int)this.curTime - min * 60;
+        int secT = sec / 10;
+        min -= minT * 10;
+        sec -= secT * 10;
 
-        this.textTime.text = d1.ToString() + rest.ToString() + ":" + d3.ToString() + s.ToString();
+        this.textTime.text = minT.ToString() + min.ToString() + ":" + secT.ToString() + sec.ToString();
     }
 
     public void TimeOut()
