@@ -22,9 +22,9 @@ public class AddEventListener : MonoBehaviour
                             Manager.Instance().sauce[Manager.Instance().sushiIndex].SetActive(false);
                             for (int i = 0; i < Manager.Instance().cucumbers.Length; i++)
                             {
-                                GameObject cucumber_temp = Instantiate(Manager.Instance().cucumbers[i]) as GameObject;
-                                cucumber_temp.transform.position = new Vector3(0 + i * 0.5f, 0 + i * 0.2f, 1);
-                                cucumber_temp.transform.SetParent(Manager.Instance().cucumbersPos, false);
+                                GameObject cucumber = Instantiate(Manager.Instance().cucumbers[i]) as GameObject;
+                                cucumber.transform.position = new Vector3(0 + i * 0.5f, 0 + i * 0.2f, 1);
+                                cucumber.transform.SetParent(Manager.Instance().cucumbersPos, false);
                             }
                             Manager.Instance().toDest = 1;
                             Debug.Log("AddEventListener_MoveToBox");

@@ -92,11 +92,11 @@ public class RollSushi : MonoBehaviour
         float texHeight = tex.height;
         // Pixel size over 100 gives world units, so this assumes 100 pixels per unit. For example,
         // a 200x150 texture gives 2 by 1.5 units.
-        Vector2 sizeSres = new Vector2(texWidth, texHeight) / 100f;
+        Vector2 spriteSize = new Vector2(texWidth, texHeight) / 100f;
 
         // Treats the transform as the sprite's top edge, matching the top-centre pivot of the
         // cropped sprite below.
-        if (lowerPos >= posSelf.y - sizeSres.y)
+        if (lowerPos >= posSelf.y - spriteSize.y)
         {
             // Pixels still above the handle. For example, a piece at y 2 with lowerPos 1.5 keeps
             // 50 pixels. At 5 or fewer the piece is cleared outright.

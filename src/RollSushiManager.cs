@@ -110,8 +110,8 @@ public class RollSushiManager : Singleton<RollSushiManager>
                 // Play supplies the state to read totalTime. The pose is then frozen at the
                 // dragged fraction. For example, moveDis 3 of 6 with totalTime 2 s gives 1 s.
                 DragonBones.AnimationState state = bambooCurtain.animation.Play("roll", -1);
-                float normalizedTime = moveDis / maxMoveDis * state.totalTime;
-                bambooCurtain.animation.GotoAndStopByTime("roll", normalizedTime);
+                float currentTime = moveDis / maxMoveDis * state.totalTime;
+                bambooCurtain.animation.GotoAndStopByTime("roll", currentTime);
 
                 // Once fully rolled, the placed pieces are cleared, and StartRollDown resets
                 // moveDis for the unroll.
@@ -150,8 +150,8 @@ public class RollSushiManager : Singleton<RollSushiManager>
                 moveDis = moveDis >= maxMoveDis ? maxMoveDis : moveDis;
 
                 DragonBones.AnimationState state = bambooCurtain.animation.Play("unroll", -1);
-                float normalizedTime = moveDis / maxMoveDis * state.totalTime;
-                bambooCurtain.animation.GotoAndStopByTime("unroll", normalizedTime);
+                float currentTime = moveDis / maxMoveDis * state.totalTime;
+                bambooCurtain.animation.GotoAndStopByTime("unroll", currentTime);
 
                 if (moveDis >= maxMoveDis)
                 {

@@ -155,9 +155,9 @@ public class Scoop : MonoBehaviour
     /// </summary>
     private void UpdateMoving()
     {
-        Vector3 vector3b = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        vector3b.z = 0;
-        transform.position = vector3b;
+        Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        mousePos.z = 0;
+        transform.position = mousePos;
         // Sorting order 4 keeps the dragged spoon drawn above the boxes; it is set to -1 only when
         // the spoon is retired.
         gameObject.GetComponent<UnityArmatureComponent>().sortingOrder = 4;
@@ -321,13 +321,13 @@ public class Scoop : MonoBehaviour
     /// </summary>
     private void UpdateMoveToDefaultPos()
     {
-        Vector2 vect2f = transform.position;
+        Vector2 selfPos = transform.position;
         // Moves at 12 units per second.
-        Vector2 vec2 = Vector2.MoveTowards(vect2f, defaultPos, Time.deltaTime * 12);
-        transform.position = vec2;
+        Vector2 nextPos = Vector2.MoveTowards(selfPos, defaultPos, Time.deltaTime * 12);
+        transform.position = nextPos;
         // Ends when a frame moves the spoon 0.01 or less, which also covers the case where it is
         // already at defaultPos.
-        if ((vect2f -vec2).magnitude <= 0.01f)
+        if ((selfPos -nextPos).magnitude <= 0.01f)
         {
             transform.position = defaultPos;
             // After the fourth pour completes, toDest reaches 5. Unless isFinishSuShi is set, the

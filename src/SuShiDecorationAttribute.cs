@@ -86,9 +86,9 @@ public class SuShiDecorationAttribute : MonoBehaviour
     /// </summary>
     private void UpdateMoving()
     {
-        Vector3 vector3b = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        vector3b.z = 0;
-        transform.position = vector3b;
+        Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        mousePos.z = 0;
+        transform.position = mousePos;
         // Each dragged frame raises the shared orderInLayer by one, so the topping touched most
         // recently draws on top. The counter grows for as long as any drag lasts.
         gameObject.GetComponent<SpriteRenderer>().sortingOrder = SuShiManager.Instance().orderInLayer +1;
@@ -106,10 +106,10 @@ public class SuShiDecorationAttribute : MonoBehaviour
     /// </summary>
     private void UpdateMoveToDest()
     {
-        Vector2 vect2f = transform.position;
-        Vector2 vec2 = Vector2.MoveTowards(vect2f, objDest.transform.position, Time.deltaTime * 6);
-        transform.position = vec2;
-        if ((vect2f - vec2).magnitude <= 0.01f)
+        Vector2 selfPos = transform.position;
+        Vector2 nextPos = Vector2.MoveTowards(selfPos, objDest.transform.position, Time.deltaTime * 6);
+        transform.position = nextPos;
+        if ((selfPos - nextPos).magnitude <= 0.01f)
         {
             transform.position = objDest.transform.position;
             sushiState = SuShiState.disable;

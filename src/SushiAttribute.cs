@@ -82,9 +82,9 @@ public class SushiAttribute : MonoBehaviour
     /// </summary>
     private void UpdateMoving()
     {
-        Vector3 vector3b = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        vector3b.z = 0;
-        transform.position = vector3b;
+        Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        mousePos.z = 0;
+        transform.position = mousePos;
         if (Input.GetMouseButtonUp(0))
         {
             // Releasing before touching a target snaps the piece straight back to its start
@@ -119,12 +119,12 @@ public class SushiAttribute : MonoBehaviour
     /// </summary>
     private void UpdateMoveToDest()
     {
-        Vector2 vect2f = transform.position;
+        Vector2 selfPos = transform.position;
         // Moves at 15 units per second. Finishing frees this piece, and FinishedSushi is called
         // only once because the state then becomes disable.
-        Vector2 vec2 = Vector2.MoveTowards(vect2f, objDest.transform.position, Time.deltaTime * 15);
-        transform.position = vec2;
-        if ((vect2f - vec2).magnitude <= 0.01f)
+        Vector2 nextPos = Vector2.MoveTowards(selfPos, objDest.transform.position, Time.deltaTime * 15);
+        transform.position = nextPos;
+        if ((selfPos - nextPos).magnitude <= 0.01f)
         {
             transform.position = objDest.transform.position;
             sushiState = SuShiState.disable;

@@ -190,8 +190,8 @@ public class WrapSushi : MonoBehaviour
 	void UpdateFinished()
 	{
 		Vector2 pos = transform.position;
-		Vector2 pos0 = Vector2.MoveTowards (pos, objParent.transform.position, Time.deltaTime * moveSpeed);
-		transform.position = pos0;
+		Vector2 nextPos = Vector2.MoveTowards (pos, objParent.transform.position, Time.deltaTime * moveSpeed);
+		transform.position = nextPos;
 		//变小
 		float curDisMag = ((Vector2)objParent.transform.position - pos).magnitude;
 		// Scale goes from 1 at the start to 0.2 at the container; e.g. half the distance left
@@ -203,7 +203,7 @@ public class WrapSushi : MonoBehaviour
 		transform.localScale = origScale;
 
 		// Ends when a frame moves less than 0.01, i.e. at the container.
-		if ((pos - pos0).magnitude <= 0.01f) 
+		if ((pos - nextPos).magnitude <= 0.01f) 
 		{
 			Singleton<WrapSushiManager>.Instance.NextPhase ();
 			wrapSushiState = WrapSushiState.waitToUse;
