@@ -22,7 +22,7 @@ public class AddEventListener : MonoBehaviour
                             Manager.Instance().sauce[Manager.Instance().sushiIndex].SetActive(false);
                             for (int i = 0; i < Manager.Instance().cucumbers.Length; i++)
                             {
-                                GameObject cucumber = Instantiate(Manager.Instance().cucumbers[i]) as GameObject;
+                                GameObject cucumber = Instantiate(Manager.Instance().cucumbers[i]);
                                 cucumber.transform.position = new Vector3(0 + i * 0.5f, 0 + i * 0.2f, 1);
                                 cucumber.transform.SetParent(Manager.Instance().cucumbersPos, false);
                             }

@@ -157,7 +157,7 @@ public class RollSushi : MonoBehaviour
     void UpdateSetting()
     {
         Vector2 from = transform.position;
-        Vector2 to = (Vector2)objSet.transform.position;
+        Vector2 to = objSet.transform.position;
         // Slides at 10 units per second toward the container.
         Vector2 next = Vector2.MoveTowards(from, to, Time.deltaTime * 10);
         transform.position = next;

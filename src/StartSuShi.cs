@@ -71,7 +71,7 @@ public class StartSuShi : MonoBehaviour
         }
         lastIndex = custumerIndex;
 
-        GameObject newCoustumer = Instantiate(animationOfCustumers[custumerIndex]) as GameObject;
+        GameObject newCoustumer = Instantiate(animationOfCustumers[custumerIndex]);
         GameObject objAnimation = newCoustumer.GetComponent<CustumerAnimation>().animation.gameObject;
         int facing = Random.Range(0, 2);
         if (facing == 0)
