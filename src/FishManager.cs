@@ -159,14 +159,12 @@ public class FishManager : Singleton<FishManager>
             }
             else
             {
-                int index1 = Random.Range(0, this.prefFishes.Length);
-                prefFish = this.prefFishes[index1];
+                prefFish = this.prefFishes[Random.Range(0, this.prefFishes.Length)];
             }
         }
         else
         {
-            int index2 = Random.Range(0, this.prefFishes.Length);
-            prefFish = this.prefFishes[index2];
+            prefFish = this.prefFishes[Random.Range(0, this.prefFishes.Length)];
         }
 
         // The fish is named and given fishName before Init, because Init's timers use the object

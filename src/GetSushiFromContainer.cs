@@ -117,8 +117,7 @@ public class GetSushiFromContainer : MonoBehaviour
                 break;
             case "三文鱼牛油果青瓜卷寿司":
             case "金枪鱼芒果青瓜卷寿司":
-                SpriteRenderer sr1 = objSushi.GetComponent<SpriteRenderer>();
-                sr1.sortingOrder += 5;
+                objSushi.GetComponent<SpriteRenderer>().sortingOrder += 5;
                 break;
             case "鱼子酱军舰寿司":
             case "海胆军舰寿司":
@@ -159,8 +158,7 @@ public class GetSushiFromContainer : MonoBehaviour
                 break;
             case "三文鱼牛油果青瓜卷寿司":
             case "金枪鱼芒果青瓜卷寿司":
-                SpriteRenderer sr1 = objSushi.GetComponent<SpriteRenderer>();
-                sr1.sortingOrder -= 5;
+                objSushi.GetComponent<SpriteRenderer>().sortingOrder -= 5;
                 break;
             case "鱼子酱军舰寿司":
             case "海胆军舰寿司":

@@ -144,8 +144,7 @@ public class ResturantRole : Singleton<ResturantRole>
     {
         Vector2 selfPos = transform.position;
         Vector2 seatPos = objSeat.transform.position;
-        Vector2 Pos = Vector2.MoveTowards(selfPos, seatPos, moveSpeed * Time.deltaTime);
-        transform.position = Pos;
+        transform.position = Vector2.MoveTowards(selfPos, seatPos, moveSpeed * Time.deltaTime);
         // Checks the position from before this frame's move, so the snap to the seat happens one
         // frame after arrival.
         if ((selfPos - seatPos).magnitude <= 0.01)

@@ -49,8 +49,7 @@ public class RollSushiManager : Singleton<RollSushiManager>
         objContainer.SetActive(false);
         // Only these two dish names choose a filling. StartAddFood and SetContainerVisible use
         // objCurFood later.
-        string name = Singleton<DataManager>.Instance.GetGameData().selectDishName;
-        switch (name)
+        switch (Singleton<DataManager>.Instance.GetGameData().selectDishName)
         {
             case "金枪鱼芒果青瓜卷寿司":
                 objCurFood = objFood1;

@@ -63,8 +63,7 @@ public class SushiCamera : Singleton<SushiCamera>
         Vector2 dir = ((Vector2)from) - destPos;
         // Size follows remaining distance: the full distance gives 5.4 and zero gives destSize.
         // For example, with destSize 4, halfway gives 4.7.
-        float pos = dir.magnitude / disToDest.magnitude * (5.4f - destSize);
-        cam.orthographicSize = destSize + pos;
+        cam.orthographicSize = destSize + dir.magnitude / disToDest.magnitude * (5.4f - destSize);
         if ((((Vector2)from) - destPos).magnitude <= 0.01f)
         {
             cameraState = CameraState.wait;
@@ -84,8 +83,7 @@ public class SushiCamera : Singleton<SushiCamera>
 
         Camera cam = Camera.main;
         Vector2 dir = ((Vector2)from) - destPos;
-        float pos = dir.magnitude / disToDest.magnitude * (5.4f - destSize);
-        cam.orthographicSize = destSize + pos;
+        cam.orthographicSize = destSize + dir.magnitude / disToDest.magnitude * (5.4f - destSize);
 
         if ((((Vector2)from) - Vector2.zero).magnitude <= 0.01f)
         {

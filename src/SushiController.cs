@@ -52,8 +52,7 @@ public class SushiController : Singleton<SushiController>
     {
         //右手随着时间会移动到可以捏的地方
         Vector2 pos = boneRightHand.transform.position;
-        Vector2 destPos = Vector2.MoveTowards(pos, rightHandReadyPos, Time.deltaTime * rightHandMoveSpeed);
-        boneRightHand.transform.position = destPos;
+        boneRightHand.transform.position = Vector2.MoveTowards(pos, rightHandReadyPos, Time.deltaTime * rightHandMoveSpeed);
 
         // The distance is measured from the position before this frame's step, so the state
         // switches one frame after the hand arrives.
@@ -67,8 +66,7 @@ public class SushiController : Singleton<SushiController>
     {
         //右手随着时间会回到等待位置
         Vector2 pos = boneRightHand.transform.position;
-        Vector2 destPos = Vector2.MoveTowards(pos, rightHandWaitPos, Time.deltaTime * rightHandMoveSpeed);
-        boneRightHand.transform.position = destPos;
+        boneRightHand.transform.position = Vector2.MoveTowards(pos, rightHandWaitPos, Time.deltaTime * rightHandMoveSpeed);
 
         if ((pos - rightHandWaitPos).magnitude <= 0.1f)
         {

@@ -38,8 +38,7 @@ public class SushiGroup : MonoBehaviour
     private void UpdateMove()
     {
         Vector2 pos = transform.position;
-        Vector2 destPos = Vector2.MoveTowards(pos, this.destPos, Time.deltaTime * 10f);
-        transform.position = destPos;
+        transform.position = Vector2.MoveTowards(pos, this.destPos, Time.deltaTime * 10f);
 
         //当前距离
         Vector2 curDisToDest = this.destPos - pos;
