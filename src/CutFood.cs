@@ -127,33 +127,33 @@ public class CutFood : MonoBehaviour
 		switch (data.cutDirection)
 		{
 			case CutDirection.upDown:
-				Vector2 pos0 = (Vector2)data.knifePos + (Vector2)transform.position;
+				Vector2 pos0 = data.knifePos + (Vector2)transform.position;
 				Singleton<TipsDirection>.Instance.Show(pos0, TipsDirectionType.upDown);
 				break; //上下
 			case CutDirection.leftRight:
-				Vector2 pos1 = (Vector2)data.knifePos + (Vector2)transform.position;
+				Vector2 pos1 = data.knifePos + (Vector2)transform.position;
 				Singleton<TipsDirection>.Instance.Show(pos1, TipsDirectionType.leftRight);
 				break; //左右
 			case CutDirection.up:
-				Vector2 pos2 = (Vector2)data.knifePos + (Vector2)transform.position;
+				Vector2 pos2 = data.knifePos + (Vector2)transform.position;
 				Singleton<TipsDirection>.Instance.Show(pos2, TipsDirectionType.up);
 				break; //上
 			case CutDirection.down:
-				Vector2 pos3 = (Vector2)data.knifePos + (Vector2)transform.position;
+				Vector2 pos3 = data.knifePos + (Vector2)transform.position;
 				Singleton<TipsDirection>.Instance.Show(pos3, TipsDirectionType.down);
 				break; //下
 			case CutDirection.left:
-				Vector2 pos4 = (Vector2)data.knifePos + (Vector2)transform.position;
+				Vector2 pos4 = data.knifePos + (Vector2)transform.position;
 				Singleton<TipsDirection>.Instance.Show(pos4, TipsDirectionType.left);
 				break;//左
 			case CutDirection.right:
-				Vector2 pos5 = (Vector2)data.knifePos + (Vector2)transform.position;
+				Vector2 pos5 = data.knifePos + (Vector2)transform.position;
 				Singleton<TipsDirection>.Instance.Show(pos5, TipsDirectionType.right);
 				break; //右
 			case CutDirection.unlimited:
 				// Unlimited cuts put the hint two units left of the knife, matching the left-half
 				// arc checked in UpdateCutting.
-				Vector2 pos6 = (Vector2)data.knifePos + (Vector2)transform.position + Vector2.left * 2;
+				Vector2 pos6 = data.knifePos + (Vector2)transform.position + Vector2.left * 2;
 				Singleton<TipsDirection>.Instance.Show(pos6, TipsDirectionType.upDown);
 				break;//无限制
 		}
@@ -242,7 +242,7 @@ public class CutFood : MonoBehaviour
 		//当前切阶段的数据
 		CutPhaseData data = cutPhaseData [curPhase];
 		//鼠标位置
-        Vector2 touchPos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        Vector2 touchPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         // Treats a touch exactly at world zero as a fresh start; that frame contributes no delta.
         if(lastCutPos == Vector2.zero)
         {
@@ -373,7 +373,7 @@ public class CutFood : MonoBehaviour
 		}
 		else
 		{
-			Vector2 vec = touchPos - ((Vector2)data.knifePos + (Vector2)transform.position);
+			Vector2 vec = touchPos - (data.knifePos + (Vector2)transform.position);
 			if (vec.x < 0)
 			{
 				// Atan gives -90..90; clamped to -45..45 then shifted to -90..0, so value runs
@@ -440,7 +440,7 @@ public class CutFood : MonoBehaviour
 	    //当前切阶段的数据
 	    CutPhaseData data = cutPhaseData [curPhase];
 	    //鼠标位置
-	    Vector2 touchPos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+	    Vector2 touchPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 	    
 	    if(lastCutPos == Vector2.zero)
 	    {
