@@ -127,34 +127,27 @@ public class CutFood : MonoBehaviour
 		switch (data.cutDirection)
 		{
 			case CutDirection.upDown:
-				Vector2 pos0 = data.knifePos + (Vector2)transform.position;
-				Singleton<TipsDirection>.Instance.Show(pos0, TipsDirectionType.upDown);
+				Singleton<TipsDirection>.Instance.Show(data.knifePos + (Vector2)transform.position, TipsDirectionType.upDown);
 				break; //上下
 			case CutDirection.leftRight:
-				Vector2 pos1 = data.knifePos + (Vector2)transform.position;
-				Singleton<TipsDirection>.Instance.Show(pos1, TipsDirectionType.leftRight);
+				Singleton<TipsDirection>.Instance.Show(data.knifePos + (Vector2)transform.position, TipsDirectionType.leftRight);
 				break; //左右
 			case CutDirection.up:
-				Vector2 pos2 = data.knifePos + (Vector2)transform.position;
-				Singleton<TipsDirection>.Instance.Show(pos2, TipsDirectionType.up);
+				Singleton<TipsDirection>.Instance.Show(data.knifePos + (Vector2)transform.position, TipsDirectionType.up);
 				break; //上
 			case CutDirection.down:
-				Vector2 pos3 = data.knifePos + (Vector2)transform.position;
-				Singleton<TipsDirection>.Instance.Show(pos3, TipsDirectionType.down);
+				Singleton<TipsDirection>.Instance.Show(data.knifePos + (Vector2)transform.position, TipsDirectionType.down);
 				break; //下
 			case CutDirection.left:
-				Vector2 pos4 = data.knifePos + (Vector2)transform.position;
-				Singleton<TipsDirection>.Instance.Show(pos4, TipsDirectionType.left);
+				Singleton<TipsDirection>.Instance.Show(data.knifePos + (Vector2)transform.position, TipsDirectionType.left);
 				break;//左
 			case CutDirection.right:
-				Vector2 pos5 = data.knifePos + (Vector2)transform.position;
-				Singleton<TipsDirection>.Instance.Show(pos5, TipsDirectionType.right);
+				Singleton<TipsDirection>.Instance.Show(data.knifePos + (Vector2)transform.position, TipsDirectionType.right);
 				break; //右
 			case CutDirection.unlimited:
 				// Unlimited cuts put the hint two units left of the knife, matching the left-half
 				// arc checked in UpdateCutting.
-				Vector2 pos6 = data.knifePos + (Vector2)transform.position + Vector2.left * 2;
-				Singleton<TipsDirection>.Instance.Show(pos6, TipsDirectionType.upDown);
+				Singleton<TipsDirection>.Instance.Show(data.knifePos + (Vector2)transform.position + Vector2.left * 2, TipsDirectionType.upDown);
 				break;//无限制
 		}
 

@@ -116,8 +116,7 @@ public class Food : MonoBehaviour
         Vector2 vec2End = objContainer.transform.position;
         // Lerp by a fraction of the remaining gap each frame gives an eased approach that never
         // lands exactly, so a 0.1 threshold is used.
-        Vector2 vect2 = Vector2.Lerp(vec2Start, vec2End, Time.deltaTime * 10);
-        transform.position = vect2;
+        transform.position = Vector2.Lerp(vec2Start, vec2End, Time.deltaTime * 10);
 
         if ((vec2Start - vec2End).magnitude <= 0.1f)
         {

@@ -138,8 +138,7 @@ public class Fork : MonoBehaviour
         Vector2 vect2a = objFork.transform.position;
         // This Lerp eases toward the target and never quite reaches it, hence the 0.3 tolerance. A
         // low attackSpeed makes the fork slow to arrive.
-        Vector2 vec2 = Vector2.Lerp(vect2a, attackPos, Time.deltaTime * attackSpeed);
-        objFork.transform.position = vec2;
+        objFork.transform.position = Vector2.Lerp(vect2a, attackPos, Time.deltaTime * attackSpeed);
 
         //当快到达目的地之后，马上返回
         if ((vect2a - attackPos).magnitude <= 0.3f)
@@ -161,8 +160,7 @@ public class Fork : MonoBehaviour
     {
         //返回
         Vector2 vect2a = objFork.transform.position;
-        Vector2 vec2 = Vector2.MoveTowards(vect2a, backPos, Time.deltaTime * attackSpeed);
-        objFork.transform.position = vec2;
+        objFork.transform.position = Vector2.MoveTowards(vect2a, backPos, Time.deltaTime * attackSpeed);
 
         //回到原位后，继续跟随
         if ((vect2a - backPos).magnitude <= 0.2f)
@@ -176,8 +174,7 @@ public class Fork : MonoBehaviour
     {
         Vector2 vect2Start = objFork.transform.position;
         Vector2 vect2End = objSave.transform.position;
-        Vector2 vec2 = Vector2.MoveTowards(vect2Start, vect2End, Time.deltaTime * attackSpeed);
-        objFork.transform.position = vec2;
+        objFork.transform.position = Vector2.MoveTowards(vect2Start, vect2End, Time.deltaTime * attackSpeed);
 
         Vector2 vect2 = vect2End - vect2Start;
         // Scale is the remaining distance divided by the starting distance, plus 10% of the gap to
