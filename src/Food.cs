@@ -54,14 +54,14 @@ public class Food : MonoBehaviour
             // yPos runs from -4 to 3.
             float xPos = UnityEngine.Random.Range(12, 14);
             //是左边还是右边
-            int num = UnityEngine.Random.Range(0, 2) == 0 ? -1 : 1;
+            int side = UnityEngine.Random.Range(0, 2) == 0 ? -1 : 1;
             //顺时针还是逆时针旋转
             rotateDt = UnityEngine.Random.Range(0, 2) == 0 ? -1 : 1;
-            xPos *= num;
+            xPos *= side;
             float yPos = UnityEngine.Random.Range(-4, 4);
             transform.position = new Vector3(xPos, yPos, 0);
             //向屏幕另一侧抛出
-            velocity.x = -UnityEngine.Random.Range(0.5f, maxMoveSpeed) * num * 10;
+            velocity.x = -UnityEngine.Random.Range(0.5f, maxMoveSpeed) * side * 10;
             velocity.y = 15;
 
             // Only thrown food is removed when the fork finishes; food with stay set never

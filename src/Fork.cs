@@ -135,13 +135,13 @@ public class Fork : MonoBehaviour
     private void UpdateAttack()
     {
         //发射
-        Vector2 vect2a = objFork.transform.position;
+        Vector2 curPos = objFork.transform.position;
         // This Lerp eases toward the target and never quite reaches it, hence the 0.3 tolerance. A
         // low attackSpeed makes the fork slow to arrive.
-        objFork.transform.position = Vector2.Lerp(vect2a, attackPos, Time.deltaTime * attackSpeed);
+        objFork.transform.position = Vector2.Lerp(curPos, attackPos, Time.deltaTime * attackSpeed);
 
         //当快到达目的地之后，马上返回
-        if ((vect2a - attackPos).magnitude <= 0.3f)
+        if ((curPos - attackPos).magnitude <= 0.3f)
         {
             // A full fork is handed to ForkManager instead of returning, and it stays in attack
             // until ForkManager changes its state.
@@ -159,11 +159,11 @@ public class Fork : MonoBehaviour
     private void UpdateBack()
     {
         //返回
-        Vector2 vect2a = objFork.transform.position;
-        objFork.transform.position = Vector2.MoveTowards(vect2a, backPos, Time.deltaTime * attackSpeed);
+        Vector2 curPos = objFork.transform.position;
+        objFork.transform.position = Vector2.MoveTowards(curPos, backPos, Time.deltaTime * attackSpeed);
 
         //回到原位后，继续跟随
-        if ((vect2a - backPos).magnitude <= 0.2f)
+        if ((curPos - backPos).magnitude <= 0.2f)
         {
             objFork.transform.position = backPos;
             forkState = ForkState.follow;
@@ -176,13 +176,13 @@ public class Fork : MonoBehaviour
         Vector2 vect2End = objSave.transform.position;
         objFork.transform.position = Vector2.MoveTowards(vect2Start, vect2End, Time.deltaTime * attackSpeed);
 
-        Vector2 vect2 = vect2End - vect2Start;
+        Vector2 curDis = vect2End - vect2Start;
         // Scale is the remaining distance divided by the starting distance, plus 10% of the gap to
         // 1. For example, halfway gives 0.5 + 0.05 = 0.55. It reaches 0.1 only at the target.
-        float fPos = vect2.magnitude / originDis.magnitude;
-        fPos += (1 - fPos) * 0.1f;
+        float scale = curDis.magnitude / originDis.magnitude;
+        scale += (1 - scale) * 0.1f;
         Vector3 vectScale = transform.localScale;
-        vectScale.y = vectScale.z = vectScale.x = fPos;
+        vectScale.y = vectScale.z = vectScale.x = scale;
         transform.localScale = vectScale;
         if ((vect2Start - vect2End).magnitude <= 0.1f && vectScale.x <= 0.1f)
         {
@@ -196,14 +196,14 @@ public class Fork : MonoBehaviour
     {
         Singleton<AudioManager>.Instance.PlayEffect("刺2");
         //位置更换
-        Vector2 vect2 = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        Vector2 vect = objFork.transform.position;
-        vect.x = vect2.x;
-        objFork.transform.position = vect;
+        Vector2 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        Vector2 forkPos = objFork.transform.position;
+        forkPos.x = mousePos.x;
+        objFork.transform.position = forkPos;
 
         //发射
-        attackPos = vect + Vector2.up * 9;
-        backPos = vect;
+        attackPos = forkPos + Vector2.up * 9;
+        backPos = forkPos;
         forkState = ForkState.attack;
     }
 
@@ -211,14 +211,14 @@ public class Fork : MonoBehaviour
     {
         // The target is cumulative across phases; with 3 containers, progress 2 needs 6 finished
         // roasts in total. Extra calls past the target are ignored.
-        int num = Singleton<ForkManager>.Instance.GetCurRoastProgress() * objContainers.Length;
-        if (curRoastFinished >= num)
+        int target = Singleton<ForkManager>.Instance.GetCurRoastProgress() * objContainers.Length;
+        if (curRoastFinished >= target)
         {
             return;
         }
         curRoastFinished++;
-        Debug.Log(curRoastFinished.ToString() + " max" + num.ToString());
-        if (curRoastFinished >= num)
+        Debug.Log(curRoastFinished.ToString() + " max" + target.ToString());
+        if (curRoastFinished >= target)
         {
             Debug.Log("完成当前木叉");
             Singleton<ForkManager>.Instance.RoastFinishedCurPhaseFork();
@@ -291,9 +291,9 @@ public class Fork : MonoBehaviour
 
         // Slots are filled in order; food number n goes to container n minus 1.
         food.transform.SetParent(objContainers[curForkFoodCount - 1].transform, true);
-        Vector3 vect2 = food.transform.transform.localPosition;
-        vect2.z = 0;
-        food.transform.transform.localPosition = vect2;
+        Vector3 localPos = food.transform.transform.localPosition;
+        localPos.z = 0;
+        food.transform.transform.localPosition = localPos;
         listFood.Add(food);
 
         food.transform.localRotation = Quaternion.Euler(Vector3.zero);
