@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class JigsawPJigsawPuzzleManageruzzle : MonoBehaviour
+public class JigsawPuzzle : MonoBehaviour
 {
     public GameObject bottle;
     public GameObject[] foods;
