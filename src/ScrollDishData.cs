@@ -1,6 +1,4 @@
 using UnityEngine;
-using Newtonsoft.Json.Linq;
-using DG.Tweening;
 
 [System.Serializable]
 public class ScrollPhaseData
