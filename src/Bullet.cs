@@ -12,10 +12,10 @@ public class Bullet : MonoBehaviour
     {
         Singleton<AudioManager>.Instance.PlayEffect("发射");
         
-        var KillFishGameManager = KillFoodGameManager.Instance();
+        var gameManager = KillFoodGameManager.Instance();
         // Aimed along the line from the gun to bornPosObj when the bullet spawns, and it keeps
         // that direction after.
-        Vector3 direction1 = KillFishGameManager.bornPosObj.transform.position - KillFishGameManager.gun.transform.position;
+        Vector3 direction1 = gameManager.bornPosObj.transform.position - gameManager.gun.transform.position;
         direction = direction1.normalized;
     }
 

@@ -62,10 +62,10 @@ public class FruitsManager : MonoBehaviour
         yield return new WaitForSeconds(waitTime);
         for (int i = 0; i < createNum; i++)
         {
-            int temp = UnityEngine.Random.Range(0, fruitPrefabs.Length);
+            int index = UnityEngine.Random.Range(0, fruitPrefabs.Length);
             // Every fruit starts at bornPos with a random heading from 0 to 359 degrees, so its
             // outward path points in a random direction.
-            GameObject fruit = Instantiate(fruitPrefabs[temp]);
+            GameObject fruit = Instantiate(fruitPrefabs[index]);
 
             fruit.transform.SetParent(bornPos.transform, false);
             fruit.transform.localScale = new Vector3(0.8f, 0.8f, 0);

@@ -193,8 +193,8 @@ public class KillFoodGameManager : MonoBehaviour
 
         // The bullet is pushed one unit from the gun toward the circle center, so it starts inside
         // the circle.
-        Vector3 targetPos = (bornPosObj.transform.position - bulletObj.transform.position).normalized;
-        bulletObj.transform.position += targetPos;
+        Vector3 direction = (bornPosObj.transform.position - bulletObj.transform.position).normalized;
+        bulletObj.transform.position += direction;
 
         // Each shot starts the next coroutine and overwrites the field, so StopFire stops the
         // newest link.

@@ -63,28 +63,28 @@ public class MoveObj : MonoBehaviour, IPointerDownHandler, IPointerExitHandler, 
         // Each physics step uses the live mouse position, not the event data, so the piece follows
         // the pointer until it is released or leaves.
         Vector3 mousePos = Camera.main.ScreenToWorldPoint((Vector2)Input.mousePosition);
-        Vector3 dt = objMove.transform.position;
+        Vector3 targetPos = objMove.transform.position;
         switch(moveDirection)
         {
             case MoveDirection.leftRight:
                 {
-                    dt.x = mousePos.x;
+                    targetPos.x = mousePos.x;
                     // dis keeps the grab offset from OnPointerDown, so the piece does not jump to
                     // center on the pointer.
-                    dt.x += dis.x;
+                    targetPos.x += dis.x;
                     break;
                 }
             case MoveDirection.UpDown:
                 {
-                    dt.y = mousePos.y;
-                    dt.y += dis.y;
+                    targetPos.y = mousePos.y;
+                    targetPos.y += dis.y;
                     break;
                 }
         }
 
         // MovePosition on the Rigidbody2D lets other blocks' colliders stop the piece instead of
         // it passing through.
-        objMove.transform.GetComponent<Rigidbody2D>().MovePosition(dt);
+        objMove.transform.GetComponent<Rigidbody2D>().MovePosition(targetPos);
     }
 
     void UpdateFinished()
