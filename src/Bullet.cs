@@ -15,8 +15,7 @@ public class Bullet : MonoBehaviour
         var gameManager = KillFoodGameManager.Instance();
         // Aimed along the line from the gun to bornPosObj when the bullet spawns, and it keeps
         // that direction after.
-        Vector3 direction1 = gameManager.bornPosObj.transform.position - gameManager.gun.transform.position;
-        direction = direction1.normalized;
+        direction = (gameManager.bornPosObj.transform.position - gameManager.gun.transform.position).normalized;
     }
 
     private void Update()
