@@ -127,7 +127,7 @@ public class DodgeTests
         timeText = Host.UI<Text>("Time", Host.UI<Image>("Timer", canvas).transform);
         timeText.transform.parent.gameObject.SetActive(false);
         GameObject levelPanel = Host.UI<ScrollRect>("Levels", canvas).gameObject;
-        DddgeGameScrollRect scroll = levelPanel.AddComponent<DddgeGameScrollRect>();
+        DodgeGameScrollRect scroll = levelPanel.AddComponent<DodgeGameScrollRect>();
         levelBtns = new Button[9];
         for (int i = 0; i < 9; i++)
         {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class DddgeGameScrollRect : MonoBehaviour
+public class DodgeGameScrollRect : MonoBehaviour
 {
     private bool _isdomove=false; 
     private ScrollRect _scr;
