@@ -13,7 +13,7 @@ public class HighRisersBG : MonoBehaviour
     private float _bgX;
     private int _ran;
     private bool _fault;
-    private int _hith;
+    private int _wallCount;
     private GameObject _child;
     private bool _isEnd;
     private bool _propbool;
@@ -104,13 +104,13 @@ public class HighRisersBG : MonoBehaviour
                 if (Random.Range(0, 3) == 0)
                 {
                     GameObject child = new GameObject("decorates");
-                    SpriteRenderer shit = child.AddComponent<SpriteRenderer>();
+                    SpriteRenderer spriteRenderer = child.AddComponent<SpriteRenderer>();
                     // Only about 1 in 3 walls get a decoration.
-                    shit.sprite = _decorates[Random.Range(0, _decorates.Length)];
-                    shit.sortingOrder = 11;
+                    spriteRenderer.sprite = _decorates[Random.Range(0, _decorates.Length)];
+                    spriteRenderer.sortingOrder = 11;
                     child.transform.parent = wall.transform;
                     child.transform.localPosition = new Vector3(Random.Range(-3.5f, 3.5f), 0);
-                    shit.DOFade(0.5f, 0.1f);
+                    spriteRenderer.DOFade(0.5f, 0.1f);
                 }
                 #endregion
                 Prop();
@@ -163,9 +163,9 @@ public class HighRisersBG : MonoBehaviour
                     temp = Random.Range(1, 4);
                 } while (_ran == temp);
                 _ran = temp;
-                _hith++;
+                _wallCount++;
                 // Every tenth wall is forced to type 0.
-                if (_hith % 10 == 0)
+                if (_wallCount % 10 == 0)
                 {
                     _ran = 0;
                 }
@@ -198,7 +198,7 @@ public class HighRisersBG : MonoBehaviour
     public void Delivery(Vector3 playerpos, int x)
     {
         // Rebuilds the column from the player: clears all walls and lets up to 30 be made.
-        _hith = 0;
+        _wallCount = 0;
         DesChild();
         _bglength = 30;
 
