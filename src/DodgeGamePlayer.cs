@@ -68,7 +68,7 @@ public class DodgeGamePlayer : MonoBehaviour
                         RaycastHit2D hit2D = Physics2D.Raycast(transform.position, dir);
                         Debug.DrawLine(transform.position, hit2D.point);
                         line.SetPosition(1, hit2D.point);
-                        ParticleSystem obj=Instantiate(_texiao) as ParticleSystem;
+                        ParticleSystem obj=Instantiate(_texiao);
                         obj.transform.position = hit2D.point;
                         // With no hit, hit2D.point is zero, so the line and effect end at the
                         // world origin.
@@ -220,7 +220,7 @@ public class DodgeGamePlayer : MonoBehaviour
                 _isStart = false;
                 _playerDB.animation.Play("Die", 1);
                 _playerDB.AddDBEventListener("complete", OnAgainUI);
-                ParticleSystem obj=Instantiate(_selftexiao) as ParticleSystem;
+                ParticleSystem obj=Instantiate(_selftexiao);
                 obj.transform.position = this.transform.position;
                 obj.Play();
             }
