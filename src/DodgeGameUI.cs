@@ -19,7 +19,7 @@ public class DodgeGameUI : MonoBehaviour
     /// <summary>
     /// Which way the next pause-button tap goes: true opens the pause panel, false closes it.
     /// </summary>
-    private bool _IsPauseBtn = true;
+    private bool _isPauseClosed = true;
     [SerializeField]
     private Button _returnBtn;
     [SerializeField]
@@ -130,11 +130,11 @@ public class DodgeGameUI : MonoBehaviour
             if (_isPauseBtn == true)
             {
                 _isPauseBtn = false;
-                if (_IsPauseBtn == true)
+                if (_isPauseClosed == true)
                 {
                     _pauseBtn[1].transform.parent.GetChild(0).gameObject.SetActive(true);
                     _pauseUI.transform.parent.gameObject.SetActive(true);
-                    _IsPauseBtn = !_IsPauseBtn;
+                    _isPauseClosed = !_isPauseClosed;
                     _pauseUI.transform.DOLocalMoveY(255, 0.1f);
                     _pauseBtn[1].transform.DOLocalMoveX(133, 0.1f).SetEase(Ease.OutBack);
                     // Time is frozen only after the slide-in finishes; at timeScale 0 the tween
@@ -149,7 +149,7 @@ public class DodgeGameUI : MonoBehaviour
                 {
                     _pauseBtn[1].transform.parent.GetChild(0).gameObject.SetActive(false);
                     _isPauseBtn = false;
-                    _IsPauseBtn = !_IsPauseBtn;
+                    _isPauseClosed = !_isPauseClosed;
                     // Time is unfrozen before the slide-out starts so that this tween can run.
                     Time.timeScale = 1;
                     _pauseUI.transform.DOLocalMoveY(800, 0.2f);
