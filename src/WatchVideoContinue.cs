@@ -143,8 +143,7 @@ public class WatchVideoContinue : MonoBehaviour
         _continueUI.SetActive(false);
         if (DodgeGame)
         {
-            GameObject _dodgeCanvas = GameObject.Find("Canvas");
-            _dodgeCanvas.GetComponent<DodgeGameUI>().SetAgainUI();
+            GameObject.Find("Canvas").GetComponent<DodgeGameUI>().SetAgainUI();
         }
 
         if (HighRisers)
@@ -180,14 +179,12 @@ public class WatchVideoContinue : MonoBehaviour
             _continueUI.SetActive(false);
             if (DodgeGame)
             {
-                GameObject _dodgeCanvas = GameObject.Find("Canvas");
-                _dodgeCanvas.GetComponent<DodgeGameUI>().SetAgainUI();
+                GameObject.Find("Canvas").GetComponent<DodgeGameUI>().SetAgainUI();
             }
             
             if (HighRisers)
             {
-                GameObject _highrisersCanvas = GameObject.Find("Canvas");
-                _highrisersCanvas.GetComponent<HighRisersUI>().SetReturnUI();
+                GameObject.Find("Canvas").GetComponent<HighRisersUI>().SetReturnUI();
             }
             MessageCenter.DispatchMessage("PillWatchVideoExit", null);
             MessageCenter.DispatchMessage("MiniCarExit", null);
@@ -198,14 +195,12 @@ public class WatchVideoContinue : MonoBehaviour
             _showloadfailUI.SetActive(false);
             if (DodgeGame)
             {
-                GameObject _dodgeCanvas = GameObject.Find("Canvas");
-                _dodgeCanvas.GetComponent<DodgeGameUI>().SetAgainUI();
+                GameObject.Find("Canvas").GetComponent<DodgeGameUI>().SetAgainUI();
             }
             
             if (HighRisers)
             {
-                GameObject _highrisersCanvas = GameObject.Find("Canvas");
-                _highrisersCanvas.GetComponent<HighRisersUI>().SetReturnUI();
+                GameObject.Find("Canvas").GetComponent<HighRisersUI>().SetReturnUI();
             }
             MessageCenter.DispatchMessage("PillWatchVideoExit", null);
             MessageCenter.DispatchMessage("MiniCarExit", null);
