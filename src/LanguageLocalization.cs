@@ -80,18 +80,18 @@ public static class LanguageLocalization
         _languageDict = new Dictionary<string, string>();
 
         // Lines are split on '\n' only. With CRLF files each value keeps a trailing '\r'.
-        string[] strFileNames = Resources.Load<TextAsset>(file).text.Split('\n');
+        string[] lines = Resources.Load<TextAsset>(file).text.Split('\n');
 
-        for (int i = 0; i < strFileNames.Length; i++)
+        for (int i = 0; i < lines.Length; i++)
         {
-            if (string.IsNullOrEmpty(strFileNames[i]))
+            if (string.IsNullOrEmpty(lines[i]))
             {
                 continue;
             }
 
             // Lines must be key=value. "a=b=c" stores "b", a line without '=' throws, and a
             // duplicate key throws.
-            string[] keyValue = strFileNames[i].Split('=');
+            string[] keyValue = lines[i].Split('=');
             _languageDict.Add(keyValue[0], keyValue[1]);
         }
 
@@ -105,16 +105,16 @@ public static class LanguageLocalization
     {
         _subtitleDict = new Dictionary<string, string>();
 
-        string[] strFileNames = Resources.Load<TextAsset>(Subtitle).text.Split('\n');
+        string[] lines = Resources.Load<TextAsset>(Subtitle).text.Split('\n');
 
-        for (int i = 0; i < strFileNames.Length; i++)
+        for (int i = 0; i < lines.Length; i++)
         {
-            if (string.IsNullOrEmpty(strFileNames[i]))
+            if (string.IsNullOrEmpty(lines[i]))
             {
                 continue;
             }
 
-            string[] keyValue = strFileNames[i].Split('=');
+            string[] keyValue = lines[i].Split('=');
             _subtitleDict.Add(keyValue[0], keyValue[1]);
         }
     }
