@@ -48,10 +48,9 @@ public class UIMoreGameConfig : Singleton<UIMoreGameConfig>
                 }
 
                 _spreadUIList = new List<SpreadUINode>();
-                SpreadUIData _data = ConfigManagerByJson.AnalysisJson<SpreadUIData>(_configPath);
                 // If AnalysisJson returns null, this line throws NullReferenceException. The list
                 // may also be null if the JSON has no SpreadUIList key.
-                _spreadUIList = _data.SpreadUIList;
+                _spreadUIList = ConfigManagerByJson.AnalysisJson<SpreadUIData>(_configPath).SpreadUIList;
             }
 
             return _spreadUIList;
