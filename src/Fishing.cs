@@ -79,11 +79,11 @@ public class Fishing : Singleton<Fishing>
 
     void UpdateShoot()
     {
-        Vector2 tmp = rb2d.velocity;
+        Vector2 bodyVelocity = rb2d.velocity;
         // Gravity is applied by hand at 10 units/s² times gravityScale, matching the
         // 5*gravityScale*t² term used for the predicted points.
-        tmp.y += -10f * Time.fixedDeltaTime * gravityScale;
-        rb2d.velocity = tmp;
+        bodyVelocity.y += -10f * Time.fixedDeltaTime * gravityScale;
+        rb2d.velocity = bodyVelocity;
 
         // Only the first curIndex predicted points are drawn, so the line grows along the arc as
         // time passes.
@@ -112,13 +112,13 @@ public class Fishing : Singleton<Fishing>
     void UpdateSuspend()
     {
         Vector3 nowPos = objFishhook.transform.position;
-        Vector2 tmp = Vector2.MoveTowards(nowPos, originPos, Time.deltaTime * backSpeed);
+        Vector2 nextPos = Vector2.MoveTowards(nowPos, originPos, Time.deltaTime * backSpeed);
 
-        objFishhook.transform.position = tmp;
+        objFishhook.transform.position = nextPos;
 
         // Index 0 is set to originPos in Suspend, so the line is drawn from the rod to the moving
         // hook.
-        lineRenderer.SetPosition(1, tmp);
+        lineRenderer.SetPosition(1, nextPos);
 
         // The check uses the position from before this step's move, so snapping to originPos
         // covers the last 0.1 units.
@@ -203,9 +203,9 @@ public class Fishing : Singleton<Fishing>
 
     public void Shoot(Vector2 pos)
     {
-        Vector3 tmp = (Vector3)pos - objFishhook.transform.position;
+        Vector3 dis = (Vector3)pos - objFishhook.transform.position;
         // Flight time grows with distance: e.g. a 20 unit cast with friction 10 takes 2 seconds.
-        moveTime = tmp.magnitude / friction;
+        moveTime = dis.magnitude / friction;
 
         // pointCount points span pointCount-1 intervals; with 100 points and 2 s each interval is
         // about 0.0202 s.
@@ -213,10 +213,10 @@ public class Fishing : Singleton<Fishing>
 
         rb2d.velocity = Vector2.zero;
 
-        velocity.x = tmp.x / moveTime;
+        velocity.x = dis.x / moveTime;
         // Extra upward speed cancels gravity so the arc ends at the target after moveTime: vy =
         // dy/t + ½*g*t.
-        velocity.y = tmp.y / moveTime + 5f * gravityScale * moveTime;
+        velocity.y = dis.y / moveTime + 5f * gravityScale * moveTime;
 
         // Dividing by the fixed step makes this one-step force give the body a velocity change
         // equal to velocity (times 1/mass).
@@ -240,8 +240,6 @@ public class Fishing : Singleton<Fishing>
 
         lineRenderer.positionCount = 2;
         lineRenderer.SetPosition(0, originPos);
-
-        Vector2 tmp = objHookup.transform.position - objFishhook.transform.position;
 
         // The caught object keeps its world position while reparenting, then is snapped onto the
         // hook.
@@ -271,33 +269,33 @@ public class Fishing : Singleton<Fishing>
     /// </summary>
     public void OnHookupClick()
     {
-        Vector2 tmp;
-        tmp = objFishhook.transform.position - originPos;
+        Vector2 dis;
+        dis = objFishhook.transform.position - originPos;
 
-        float length = tmp.magnitude;
+        float length = dis.magnitude;
 
         length -= hookForce;
 
-        tmp = tmp.normalized * length;
+        dis = dis.normalized * length;
 
-        objFishhook.transform.position = originPos + (Vector3)tmp;
+        objFishhook.transform.position = originPos + (Vector3)dis;
         // Requires the hooked object to carry an AIFish component.
         objHookup.GetComponent<AIFish>().OnHookupClick(-hookForce);
     }
 
     void OnClick()
     {
-        Vector3 tmp = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        tmp -= objFishhook.transform.position;
+        Vector3 dis = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        dis -= objFishhook.transform.position;
 
-        moveTime = tmp.magnitude / friction;
+        moveTime = dis.magnitude / friction;
 
         maxWaitTime = moveTime / (pointCount -1);
 
         rb2d.velocity = Vector2.zero;
 
-        velocity.x = tmp.x / moveTime;
-        velocity.y = tmp.y / moveTime + 5f * gravityScale * moveTime;
+        velocity.x = dis.x / moveTime;
+        velocity.y = dis.y / moveTime + 5f * gravityScale * moveTime;
 
         rb2d.AddForce(velocity / Time.fixedDeltaTime);
 

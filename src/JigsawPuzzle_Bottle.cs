@@ -70,9 +70,9 @@ public class JigsawPuzzle_Bottle : MonoBehaviour
 
     void UpdateMoving()
     {
-        Vector3 tmp = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        tmp.z = 0;
-        transform.position = tmp;
+        Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        mousePos.z = 0;
+        transform.position = mousePos;
 
         if (Input.GetMouseButtonUp(0))
         {

@@ -48,9 +48,9 @@ public class JigsawPuzzle_Food : MonoBehaviour
 
     void UpdateMatching()
     {
-        Vector3 tmp = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        tmp.z = 0;
-        transform.position = tmp;
+        Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        mousePos.z = 0;
+        transform.position = mousePos;
 
         // While dragged, the piece goes one sorting order above everything raised so far, so it
         // draws on top.
@@ -90,12 +90,12 @@ public class JigsawPuzzle_Food : MonoBehaviour
 
     void UpdateMoveToDest()
     {
-        Vector2 tmp = transform.position;
+        Vector2 selfPos = transform.position;
         // Glides toward the outline at 6 units/s and snaps into place once a frame moves less than
         // 0.01.
-        Vector2 tmp1 = Vector2.MoveTowards(tmp, objDest.transform.position, Time.deltaTime * 6);
-        transform.position = tmp1;
-        if((tmp - tmp1).magnitude <= 0.01f)
+        Vector2 nextPos = Vector2.MoveTowards(selfPos, objDest.transform.position, Time.deltaTime * 6);
+        transform.position = nextPos;
+        if((selfPos - nextPos).magnitude <= 0.01f)
         {
             
             Singleton<AudioManager>.Instance.PlayEffect("摆1");
